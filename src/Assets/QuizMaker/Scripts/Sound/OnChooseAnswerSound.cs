@@ -1,0 +1,26 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace QuizMaker.Sound
+{
+	public class OnChooseAnswerSound : MonoBehaviour
+	{
+		#region Methods
+		
+		private void Start ()
+		{
+			var button = GetComponent<Button>();
+			if (button != null)
+			{
+				button.onClick.AddListener(onClick);
+			}
+		}
+		
+		private void onClick()
+		{
+			SoundManager.ChooseAnswerSound();
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace QuizMaker {
+	[Serializable]
+	public class Error {
+		public int id;
+		public string message;
+		
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace QuizMaker.Server {
+	[Serializable]
+	public class GetLeaderboardForTopicResponse: Response {
+		
+		public LeaderboardRow[] leaderboard;
+		public int topic;
+		
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace QuizMaker.Server {
+	[Serializable]
+	public class GetPlaceInTopicResponse: Response {
+		
+		public string place;
+		public int topicID;
+		
+	}
+}

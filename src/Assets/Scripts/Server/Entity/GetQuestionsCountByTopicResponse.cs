@@ -1,0 +1,11 @@
+using System;
+
+namespace QuizMaker.Server {
+	[Serializable]
+	public class GetQuestionsCountByTopicResponse: Response {
+		
+		public int questionsNumber;
+		public int topicID;
+		
+	}
+}

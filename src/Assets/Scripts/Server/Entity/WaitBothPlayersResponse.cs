@@ -1,0 +1,10 @@
+using System;
+
+namespace QuizMaker.Server {
+	[Serializable]
+	public class WaitBothPlayersResponse: Response {
+		
+		public GameInfoUpdate info;
+
+	}
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class VELVORIO_ButtonRankType : MonoBehaviour
+{
+
+    public RankType rankType;
+    [SerializeField]
+    GameObject lineSelected;
+
+    // Use this for initialization
+    void Start()
+    {
+
+    }
+
+    public void SetSelected(bool selected)
+    {
+
+        lineSelected.SetActive(selected);
+    }
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace QuizMaker
+{
+    public class VELVORIO_PanelWaiting : MonoBehaviour
+    {
+        [SerializeField] public Trobber trobber;
+
+        // Use this for initialization
+        void Start()
+        {
+
+        }
+        // Update is called once per frame
+        void Update()
+        {
+
+        }
+
+         public void Show()
+         {
+            gameObject.SetActive(true);
+            trobber.TurnOn();
+         }
+
+         public void Hide()
+         {
+            trobber.TurnOff();
+            gameObject.SetActive(false);
+         }
+        void OnEnable()
+        {
+
+
+        }
+
+        void OnDisable()
+        {
+
+        }
+    }
+}

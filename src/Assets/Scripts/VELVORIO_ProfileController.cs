@@ -1,0 +1,61 @@
+using QuizMaker.Server;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace QuizMaker
+{
+	public class VELVORIO_ProfileController : Panel
+	{
+
+		[SerializeField]
+		UserPanelController userPanelController;
+		[SerializeField]
+		VELVORIO_StatisticPanelController statisticController;
+		
+		// Use this for initialization
+		void Start ()
+		{
+			
+		}
+		
+		// Update is called once per frame
+		void Update ()
+		{
+			
+		}
+
+		public override void Show()
+		{
+			base.Show();
+			UserProfile userProfile = GameSystem.Instance().userProfile;
+			if (userProfile != null) {
+				userPanelController.initialize(userProfile);
+				statisticController.initialize(userProfile);
+
+			}
+
+			if(AdManager.instance == null){
+				Debug.Log("Null !");
+			}
+
+			AdManager.instance.ShowBottomBanner(true);
+
+		}
+		public void ShowWithCustom(UserProfile profile)
+		{
+			userPanelController.initialize(profile);
+			statisticController.initialize(profile);
+			base.Show();
+			AdManager.instance.ShowBottomBanner(true);
+
+		}
+
+		public override void Hide()
+		{
+			base.Hide();
+
+			AdManager.instance.ShowBottomBanner(false);
+
+		}
+	}
+}

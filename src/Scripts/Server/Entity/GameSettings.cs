@@ -1,0 +1,9 @@
+using System;
+
+namespace QuizMaker {
+	[Serializable]
+	public class GameSettings {
+		public int requiredNumberOfTopics;
+		public int numberOfQuestionsInGame;
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace QuizMaker {
+	[Serializable]
+	public class GeneralGameInfo {
+		public string id;
+		public List<Question> questions;
+		public Topic topic;
+	}
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class VELVORIO_ButtonOkController : MonoBehaviour {
+    private Animation myAnimation;
+    
+	// Use this for initialization
+	void Start () {
+        myAnimation = gameObject.GetComponent<Animation>();
+	}
+
+    public void MoveButtonIn()
+    {
+        if (!myAnimation.isPlaying)
+            myAnimation.Play("ButtonOkIn");
+    }
+}
