@@ -1,4 +1,5 @@
 using QuizMaker.Auth;
+using QuizMaker.Server;
 using System;
 using System.Collections;
 using UnityEngine;

@@ -1,0 +1,6 @@
+public enum RankType
+{
+    TopMoney,
+    TopLevel,
+    TopWin
+}

@@ -1,0 +1,9 @@
+namespace QuizMaker.InGame
+{
+    public enum PresentationState
+    {
+        Welcome,
+        CorrectAnswer,
+        NextQuestion
+    }
+}

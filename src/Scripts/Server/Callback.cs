@@ -1,0 +1,4 @@
+namespace QuizMaker
+{
+	public delegate void Callback<T>(bool success, T response);
+}

@@ -1,0 +1,187 @@
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity): a plain sign-in. The user comes from settings: the
+// environment variables FB_USER_ID and FB_USER_NAME (the name defaults to the id). Without FB_USER_ID a login is
+// cancelled, so nobody is signed in unless one is configured. Init and login complete at once, calling their
+// callback; the "/me" graph call answers the user's id and name. As on a device, the login is remembered across
+// starts (the file facebook-session.txt in UnityEngine.Application.persistentDataPath) until LogOut.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Encodings.Web;
+using System.Text.Json;
+using UnityEngine;
+
+namespace Facebook.Unity
+{
+    public delegate void InitDelegate();
+
+    public delegate void HideUnityDelegate(bool isUnityShown);
+
+    public delegate void FacebookDelegate<T>(T result) where T : IResult;
+
+    public enum HttpMethod
+    {
+        GET
+    }
+
+    public interface IResult
+    {
+        string Error { get; }
+        bool Cancelled { get; }
+        string RawResult { get; }
+        IDictionary<string, object> ResultDictionary { get; }
+    }
+
+    public interface ILoginResult : IResult
+    {
+        AccessToken AccessToken { get; }
+    }
+
+    public interface IGraphResult : IResult
+    {
+    }
+
+    public class AccessToken
+    {
+        internal AccessToken(string userId, string userName)
+        {
+            UserId = userId;
+            UserName = userName;
+            TokenString = "fb-token-" + userId;
+        }
+
+        public static AccessToken CurrentAccessToken { get; internal set; }
+
+        public string TokenString { get; private set; }
+
+        public string UserId { get; private set; }
+
+        internal string UserName { get; private set; }
+    }
+
+    internal class FacebookResult : ILoginResult, IGraphResult
+    {
+        public string Error { get; set; }
+        public bool Cancelled { get; set; }
+        public string RawResult { get; set; }
+        public IDictionary<string, object> ResultDictionary { get; set; }
+        public AccessToken AccessToken { get; set; }
+    }
+
+    public static class FB
+    {
+        public static bool IsInitialized { get; private set; }
+
+        public static bool IsLoggedIn
+        {
+            get { return AccessToken.CurrentAccessToken != null; }
+        }
+
+        private static string SessionPath
+        {
+            get { return Path.Combine(Application.persistentDataPath, "facebook-session.txt"); }
+        }
+
+        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+        {
+            IsInitialized = true;
+            AccessToken.CurrentAccessToken = null;
+            if (File.Exists(SessionPath))
+            {
+                string[] lines = File.ReadAllLines(SessionPath);
+                if (lines.Length >= 2)
+                {
+                    AccessToken.CurrentAccessToken = new AccessToken(lines[0], lines[1]);
+                }
+            }
+            if (onInitComplete != null)
+            {
+                onInitComplete();
+            }
+        }
+
+        public static void ActivateApp()
+        {
+        }
+
+        public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
+        {
+            FacebookResult result = new FacebookResult();
+            string userId = Environment.GetEnvironmentVariable("FB_USER_ID");
+            if (string.IsNullOrEmpty(userId))
+            {
+                result.Cancelled = true;
+                result.RawResult = "{\"cancelled\":true}";
+                result.ResultDictionary = new Dictionary<string, object> { { "cancelled", true } };
+            }
+            else
+            {
+                string userName = Environment.GetEnvironmentVariable("FB_USER_NAME");
+                if (string.IsNullOrEmpty(userName))
+                {
+                    userName = userId;
+                }
+                AccessToken.CurrentAccessToken = new AccessToken(userId, userName);
+                Directory.CreateDirectory(Application.persistentDataPath);
+                File.WriteAllLines(SessionPath, new string[] { userId, userName });
+                result.AccessToken = AccessToken.CurrentAccessToken;
+                result.ResultDictionary = new Dictionary<string, object>
+                {
+                    { "user_id", userId },
+                    { "access_token", AccessToken.CurrentAccessToken.TokenString }
+                };
+                result.RawResult = ToJson(result.ResultDictionary);
+            }
+            if (callback != null)
+            {
+                callback(result);
+            }
+        }
+
+        public static void LogOut()
+        {
+            AccessToken.CurrentAccessToken = null;
+            if (File.Exists(SessionPath))
+            {
+                File.Delete(SessionPath);
+            }
+        }
+
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
+        {
+            FacebookResult result = new FacebookResult();
+            AccessToken token = AccessToken.CurrentAccessToken;
+            if (token == null)
+            {
+                result.Error = "An active access token must be used to query information about the current user.";
+            }
+            else if (query.Split('?')[0].TrimEnd('/') != "/me")
+            {
+                result.Error = "Unsupported graph request: " + query;
+            }
+            else
+            {
+                result.ResultDictionary = new Dictionary<string, object>
+                {
+                    { "id", token.UserId },
+                    { "name", token.UserName }
+                };
+                result.RawResult = ToJson(result.ResultDictionary);
+            }
+            if (result.Error != null)
+            {
+                result.RawResult = ToJson(new Dictionary<string, object> { { "error", result.Error } });
+                result.ResultDictionary = new Dictionary<string, object>();
+            }
+            if (callback != null)
+            {
+                callback(result);
+            }
+        }
+
+        private static string ToJson(IDictionary<string, object> values)
+        {
+            JsonSerializerOptions options = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+            return JsonSerializer.Serialize(values, options);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using Xunit;
+
+// G14: the number helpers.
+public class NumberTests
+{
+    [Fact]
+    public void KhmerDigitsAndThousandsGroups() => Fresh.Run(static () =>
+    {
+        Assert.Equal("១២០៩", APT_NumberUtils.KhmerNumberFrom(1209));
+        Assert.Equal("1,000,000", VELVORIO_NumberUtils.FormatNumber(1000000));
+        Assert.Equal("999", VELVORIO_NumberUtils.FormatNumber(999));
+    });
+}
