@@ -48,6 +48,12 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Run(Frame);
         }
 
+        /// <summary>Sends a message to every active behaviour, as Unity does with OnApplicationPause.</summary>
+        public static void SendToAll(string message, object arg)
+        {
+            foreach (Behaviour b in ActiveBehaviours().ToList()) CallMessage(b, message, arg);
+        }
+
         public static IEnumerable<GameObject> AllGameObjects()
         {
             foreach (GameObject root in roots.ToList())
