@@ -11,7 +11,8 @@ public static class Fresh
     /// <summary>The test's folders: Persistent (persistentDataPath) and Assets (the copy of src/Assets).</summary>
     public static string Persistent, Assets;
 
-    public static void Run(Action body)
+    /// <summary>Runs each start in a fresh game on the same folders: a second start sees what the first saved.</summary>
+    public static void Run(params Action[] starts)
     {
         string root = Path.Combine(Path.GetTempPath(), "program-test-" + Guid.NewGuid().ToString("N"));
         Persistent = Path.Combine(root, "persistent");
@@ -27,6 +28,20 @@ public static class Fresh
         }
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Persistent);
         Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Assets);
+        try
+        {
+            foreach (Action start in starts) RunFresh(start);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
+            Environment.SetEnvironmentVariable("UNITY_DATA_PATH", null);
+            try { Directory.Delete(root, true); } catch (IOException) { }
+        }
+    }
+
+    static void RunFresh(Action body)
+    {
         var context = new TestContext();
         try
         {
@@ -46,9 +61,6 @@ public static class Fresh
         finally
         {
             context.Unload();
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
-            Environment.SetEnvironmentVariable("UNITY_DATA_PATH", null);
-            try { Directory.Delete(root, true); } catch (IOException) { }
         }
     }
 
@@ -69,7 +81,7 @@ public static class Fresh
         protected override Assembly Load(AssemblyName name)
         {
             string file = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
-            return name.Name == "Program" || name.Name == "Stubs" ? LoadFromAssemblyPath(file) : null;
+            return name.Name == "Program" || name.Name == "Stubs" || name.Name == "Example" ? LoadFromAssemblyPath(file) : null;
         }
     }
 }
