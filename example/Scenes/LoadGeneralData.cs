@@ -1,6 +1,15 @@
+using QuizMaker;
+using UnityEngine;
+
 public static partial class Scenes
 {
     static void LoadGeneralData()
     {
+        Transform canvas = Ui.Add<Canvas>(null, "Canvas").transform;
+        Ui.Text(canvas, "Title", "Who Wants to Be a Millionaire");
+        Trobber trobber = Ui.Add<Trobber>(canvas, "Trobber");
+        Ui.Set(trobber, "spinner", Ui.Text(trobber.transform, "Loading", "Loading...").gameObject);
+        trobber.gameObject.AddComponent<TrobberResolver>().trobber = trobber;
+        PersistentData(trobber);
     }
 }

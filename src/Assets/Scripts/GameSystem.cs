@@ -94,6 +94,7 @@ public class GameSystem : MonoBehaviour
 
 		void Start()
 		{
+			StartCoroutine(DownLoadGameVersion(null));
 		}
 
 

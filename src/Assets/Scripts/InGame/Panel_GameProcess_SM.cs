@@ -76,7 +76,7 @@ namespace QuizMaker.InGame
         {
             base.Show();
 
-            Question[] availableQuestions = gameInfo.questions.ToArray();
+            Question[] availableQuestions = gameInfo.questions.FindAll(x => x.difficulty == (int)GameSystem.Instance().questionLevel).ToArray();
             int randomIndex = UnityEngine.Random.Range(0, availableQuestions.Length);
             Question question = availableQuestions[randomIndex];
             question.isFinished = true;
@@ -93,7 +93,7 @@ namespace QuizMaker.InGame
                 questions.Clear();
             }
 
-            Question[] availableQuestions = gameInfo.questions.ToArray();
+            Question[] availableQuestions = gameInfo.questions.FindAll(x => x.isFinished == false && x.difficulty == (int)GameSystem.Instance().questionLevel).ToArray();
             if(availableQuestions.Length <= 0)
             {
                 ResetQuestion();
