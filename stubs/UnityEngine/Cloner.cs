@@ -28,8 +28,6 @@ namespace UnityEngine
         {
             var copy = new GameObject(source.name, source.transform is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]);
             copy.active = source.active;
-            copy.tag = source.tag;
-            copy.layer = source.layer;
             map[source] = copy;
             map[source.transform] = copy.transform;
             foreach (Component c in source.components.Skip(1))

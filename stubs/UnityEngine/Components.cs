@@ -12,7 +12,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public float volume = 1f;
-        public bool mute;
         float startedAt = -1f;
         float pausedAfter = -1f;
 
@@ -128,7 +127,6 @@ namespace UnityEngine
     {
         public float alpha = 1f;
         public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 
     public class ParticleSystem : Component

@@ -31,7 +31,6 @@ namespace UnityEngine
             public MonoBehaviour target;
             public string method;
             public float time;
-            public float repeat;
         }
 
         /// <summary>Runs an action (a click, a scene load) inside the engine, as the player does.</summary>
@@ -85,8 +84,7 @@ namespace UnityEngine
                 if (b.started && Live(b)) CallMessage(b, "Update", null);
             foreach (PendingInvoke inv in invokes.Where(i => i.time <= Time.time + 1e-4f).ToList())
             {
-                if (inv.repeat > 0) inv.time += inv.repeat;
-                else invokes.Remove(inv);
+                invokes.Remove(inv);
                 if (inv.target) CallMessage(inv.target, inv.method, null);
             }
             foreach (MonoBehaviour mb in behaviours.OfType<MonoBehaviour>())
@@ -355,16 +353,12 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float timeScale = 1f;
         public static int frameCount { get; private set; }
-
-        public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
-        public static float realtimeSinceStartup { get { return time; } }
 
         internal static void Tick(float dt)
         {
             frameCount++;
-            deltaTime = dt * timeScale;
+            deltaTime = dt;
             time += deltaTime;
         }
     }

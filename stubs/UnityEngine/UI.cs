@@ -236,6 +236,5 @@ namespace UnityEngine.UI
     public class LayoutElement : UIBehaviour
     {
         public float preferredWidth = -1f;
-        public float preferredHeight = -1f;
     }
 }
