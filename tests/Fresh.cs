@@ -36,6 +36,8 @@ public static class Fresh
         {
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
             Environment.SetEnvironmentVariable("UNITY_DATA_PATH", null);
+            foreach (string setting in new[] { "FB_USER_ID", "FB_USER_NAME", "UNITY_OFFLINE" })
+                Environment.SetEnvironmentVariable(setting, null);
             try { Directory.Delete(root, true); } catch (IOException) { }
         }
     }

@@ -22,9 +22,7 @@ public static partial class Scenes
 
         // Loading
         var loading = Ui.Add<Panel_Loading_SM>(root, "Panel_Loading_SM");
-        var trobber = Ui.Add<Trobber>(loading.transform, "Trobber");
-        Ui.Set(trobber, "spinner", Ui.Node(trobber.transform, "Spinner", false));
-        Ui.Set(loading, "trobber", trobber);
+        Ui.Set(loading, "trobber", Trobber(loading.transform, ""));
 
         // Stock action: winnings, leave game, money tree, the five lifelines, the sound toggle, the gift
         var stock = Ui.Add<Panel_StockAction>(root, "Panel_StockAction", false);

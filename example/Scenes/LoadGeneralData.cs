@@ -7,8 +7,7 @@ public static partial class Scenes
     {
         Transform canvas = Ui.Add<Canvas>(null, "Canvas").transform;
         Ui.Text(canvas, "Title", "Who Wants to Be a Millionaire");
-        Trobber trobber = Ui.Add<Trobber>(canvas, "Trobber");
-        Ui.Set(trobber, "spinner", Ui.Text(trobber.transform, "Loading", "Loading...").gameObject);
+        Trobber trobber = Trobber(canvas, "Loading...");
         trobber.gameObject.AddComponent<TrobberResolver>().trobber = trobber;
         PersistentData(trobber);
     }

@@ -1,4 +1,6 @@
+using System.Linq;
 using QuizMaker;
+using QuizMaker.InGame;
 using QuizMaker.MenuScene;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,11 +17,24 @@ public static partial class Scenes
         Ui.Set(Ui.Add<MenuState_SingleMode>(canvas, "MenuState"), "view", view);
         ModeSelectionController modes = menu.AddComponent<ModeSelectionController>();
         Ui.Set(modes, "imageTitle", Ui.Text(menu.transform, "Title", "Who Wants to Be a Millionaire").gameObject);
-        UserPanelController user = UserPanel(menu.transform, "UserPanel", false);
-        Ui.Set(view, "userPanel", user);
         Ui.Set(view, "localAvatar", DefaultAvatar());
         Ui.Button(menu.transform, "Play", modes.SelectModeTrain);
         Ui.Button(menu.transform, "Rate", modes.ShowRate);
+
+        // Facebook: the login panel or the signed-in user on top, the ranking below.
+        FacebookController facebook = menu.AddComponent<FacebookController>();
+        GameObject top = Ui.Node(menu.transform, "Top");
+        UserPanelController user = UserPanel(top.transform, "UserPanel", false);
+        Ui.Set(facebook, "userPanelController", user);
+        GameObject login = Ui.Node(top.transform, "LoginPanel");
+        Ui.Button(login.transform, "ConnectFacebook", facebook.OnClickFacebookConnect);
+        Ui.Set(facebook, "panelLogin", login);
+        Ui.Set(facebook, "groupTop", top);
+        GameObject bottom = Ui.Node(menu.transform, "Bottom");
+        Ui.Set(facebook, "groupBottom", bottom);
+        GameObject loading = Ui.Node(canvas, "Loading");
+        Ui.Set(facebook, "panelLoading", loading);
+        facebook.trobber = Trobber(loading.transform, "Connecting...");
 
         VELVORIO_ProfileController profile = Ui.Add<VELVORIO_ProfileController>(canvas, "ProfilePanel", false);
         profile.gameObject.AddComponent<CanvasGroup>();
@@ -32,6 +47,59 @@ public static partial class Scenes
         Ui.Set(profile, "statisticController", stats);
         Ui.Button(profile.transform, "Close", profile.Hide);
         Ui.Button(user.transform, "Profile", profile.Show);
+
+        var ranking = Ui.Add<VELVORIO_RankingController>(canvas, "RankingPanel", false);
+        Ui.Text(ranking.transform, "Title", "Ranking");
+        Ui.Button(bottom.transform, "Ranking", ranking.Show);
+        var buttons = new[] { RankType.TopMoney, RankType.TopLevel, RankType.TopWin }.Select(type =>
+        {
+            var b = Ui.Add<VELVORIO_ButtonRankType>(ranking.transform, type.ToString());
+            b.rankType = type;
+            Ui.Set(b, "lineSelected", Ui.Node(b.transform, "Selected", false));
+            b.gameObject.AddComponent<Image>();
+            b.gameObject.AddComponent<Button>().onClick.AddPersistentListener(() => ranking.DoSelectRankType(b));
+            return b;
+        }).ToArray();
+        Ui.Set(ranking, "buttonRankTypeList", buttons);
+        Ui.Set(ranking, "rankTopMoneyController", RankList(ranking.transform, "MoneyList", RankType.TopMoney, profile));
+        Ui.Set(ranking, "rankTopLevelController", RankList(ranking.transform, "LevelList", RankType.TopLevel, profile));
+        Ui.Set(ranking, "rankTopWinController", RankList(ranking.transform, "WinList", RankType.TopWin, profile));
+        Ui.Button(ranking.transform, "CloseRanking", ranking.Hide);
+    }
+
+    /// <summary>A ranking list: its rows (an inactive row template), my row and the waiting panel.</summary>
+    static VELVORIO_RankContentController RankList(Transform parent, string name, RankType type, VELVORIO_ProfileController profile)
+    {
+        var list = Ui.Add<VELVORIO_RankContentController>(parent, name, false);
+        Ui.Set(list, "rankType", type);
+        Ui.Set(list, "profileController", profile);
+        var scroll = list.gameObject.AddComponent<ScrollRect>();
+        scroll.content = (RectTransform)Ui.Node(list.transform, "Rows").transform;
+        Ui.Set(list, "scrollRect", scroll);
+        Ui.Set(list, "content", scroll.content);
+        Ui.Set(list, "defaultItem", (RectTransform)RankRow(scroll.content, "Row").transform);
+        Ui.Set(list, "playerItem", RankRow(list.transform, "Me"));
+        scroll.content.GetChild(0).gameObject.SetActive(false);
+        var waiting = Ui.Add<VELVORIO_PanelWaiting>(list.transform, "Waiting", false);
+        waiting.trobber = Trobber(waiting.transform, "Loading...");
+        Ui.Set(list, "panelWaiting", waiting);
+        return list;
+    }
+
+    static UserPanelController RankRow(Transform parent, string name)
+    {
+        UserPanelController row = UserPanel(parent, name, true);
+        Ui.Set(row, "textRank", Ui.Text(row.transform, "Rank"));
+        Ui.Set(row, "imgBackground", row.gameObject.AddComponent<Image>());
+        row.button = row.gameObject.AddComponent<Button>();
+        return row;
+    }
+
+    static Trobber Trobber(Transform parent, string text)
+    {
+        var trobber = Ui.Add<Trobber>(parent, "Trobber");
+        Ui.Set(trobber, "spinner", Ui.Text(trobber.transform, "Spinner", text).gameObject);
+        return trobber;
     }
 
     /// <summary>A user panel: name, avatar, level, money (and the millionaire count on the profile).</summary>

@@ -1,7 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity): a plain sign-in. The user comes from settings: the
 // environment variables FB_USER_ID and FB_USER_NAME (the name defaults to the id). Without FB_USER_ID a login is
-// cancelled, so nobody is signed in unless one is configured. Init and login complete at once, calling their
-// callback; the "/me" graph call answers the user's id and name. As on a device, the login is remembered across
+// cancelled, so nobody is signed in unless one is configured. Init reports ready on the next frame; login
+// completes at once, calling its callback; the "/me" graph call answers the user's id and name. As on a device, the login is remembered across
 // starts (the file facebook-session.txt in UnityEngine.Application.persistentDataPath) until LogOut.
 using System;
 using System.Collections.Generic;
@@ -95,7 +95,8 @@ namespace Facebook.Unity
             }
             if (onInitComplete != null)
             {
-                onInitComplete();
+                // As on a device, the SDK reports that it is ready a frame later.
+                UnityMainThreadDispatcher.Instance().Enqueue(() => onInitComplete());
             }
         }
 

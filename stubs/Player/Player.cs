@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using GoogleMobileAds.Api;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -128,6 +129,8 @@ namespace UnityEngine
             return null;
         }
 
+        static readonly Regex RichText = new Regex("</?(color|b|i|size)(=[^>]*)?>");
+
         /// <summary>The screen as text: the scene, then each active object's text, buttons, fields and toggles.</summary>
         public static string Screen()
         {
@@ -145,7 +148,7 @@ namespace UnityEngine
                 else if (field != null) item = "<" + go.name + ": " + field.text + ">";
                 else if (toggle != null) item = "(" + go.name + ": " + (toggle.isOn ? "on" : "off") + ")";
                 else if (text != null && text.text.Trim().Length > 0 && go.GetComponentInParent<InputField>() == null)
-                    item = go.name + ": " + text.text.Trim().Replace("\n", " / ");
+                    item = go.name + ": " + RichText.Replace(text.text.Trim(), "").Replace("\n", " / ");
                 if (item != null) screen.AppendLine(new string(' ', 2 * Depth(go.transform)) + item);
             }
             foreach (BannerView banner in BannerView.Visible)
