@@ -48,6 +48,7 @@ public class ApiErrorTests
                 new GameObject("ServerAPI").AddComponent<ServerAPI>();
                 ServerAPI.signIn("ann", "secret", (success, response) => { ok = success; answer = response; });
             });
+            Engine.Advance(Engine.FrameTime);
             Assert.False(ok);
             Assert.Equal("Wrong password", answer.error.message);
         }
@@ -65,6 +66,7 @@ public class ApiErrorTests
                 new GameObject("AdminAPI").AddComponent<AdminAPI>();
                 AdminAPI.RemoveQuestion(5, (success, response) => { ok = success; answer = response; });
             });
+            Engine.Advance(Engine.FrameTime);
             Assert.True(ok);
             Assert.True(answer.Success);
             Assert.Equal(5, answer.removedItemId);
@@ -73,6 +75,7 @@ public class ApiErrorTests
         {
             bool? ok = null;
             Engine.Run(() => AdminAPI.RemoveQuestion(5, (success, response) => ok = success));
+            Engine.Advance(Engine.FrameTime);
             Assert.False(ok);
         }
     });

@@ -64,7 +64,11 @@ public static partial class Scenes
 
         // Game process with the inactive question template
         var process = Ui.Add<Panel_GameProcess_SM>(root, "Panel_GameProcess_SM");
-        Ui.Set(process, "questionTemplate", Question(process.transform, tree, presentation));
+        var question = Question<QuestionManager_SM>(process.transform, "60");
+        Ui.Set(question, "stars", Ui.Add<ParticleSystem>(question.transform, "Stars"));
+        Ui.Set(question, "panelMoneyTree", tree);
+        Ui.Set(question, "panelPresentation", presentation);
+        Ui.Set(process, "questionTemplate", question);
 
         // Result
         var result = Ui.Add<Panel_GameResult_SM>(root, "Panel_GameResult_SM");
@@ -144,14 +148,14 @@ public static partial class Scenes
         return line;
     }
 
-    /// <summary>A popup: its hide ends in Event_setActive; its message is typed when it shows.</summary>
-    static T PopupOf<T>(Transform parent, string name, string message = "") where T : Popup
+    /// <summary>A popup: its hide ends in Event_setActive; its message (textDes, none when null) is typed when it shows.</summary>
+    static T PopupOf<T>(Transform parent, string name, string message = "", int level = 1) where T : Popup
     {
         GameObject go = Ui.Node(parent, name);
         Ui.Animator(go, ("Show", false, 0.25f, "Event_setActive"));
         T popup = go.AddComponent<T>();
-        Ui.Set(popup, "popupLevel", 1);
-        Ui.Set(popup, "textDes", Ui.Text(go.transform, "Message", message));
+        Ui.Set(popup, "popupLevel", level);
+        if (message != null) Ui.Set(popup, "textDes", Ui.Text(go.transform, "Message", message));
         return popup;
     }
 
@@ -165,11 +169,11 @@ public static partial class Scenes
     }
 
     /// <summary>The inactive question template: titles, image, timer and four answers.</summary>
-    static QuestionManager_SM Question(Transform parent, Panel_MoneyTree tree, Panel_Presentation presentation)
+    static T Question<T>(Transform parent, string seconds) where T : GeneralQuestionManager
     {
-        GameObject go = Ui.Node(parent, "QuestionManager_SM", false);
+        GameObject go = Ui.Node(parent, typeof(T).Name, false);
         Ui.Animator(go, ("hide", null, 0.25f, "Event_onHided"));
-        var question = go.AddComponent<QuestionManager_SM>();
+        var question = go.AddComponent<T>();
         Ui.Set(question, "bigTitle", Ui.Text(Ui.Node(go.transform, "BigTitle").transform, "Question"));
         Ui.Set(question, "smallTitle", Ui.Text(Ui.Node(go.transform, "SmallTitle").transform, "Question"));
         GameObject imageContainer = Ui.Node(go.transform, "ImageContainer");
@@ -180,7 +184,7 @@ public static partial class Scenes
         Image bar = Ui.Image(timer.transform, "Bar");
         Ui.Set(timer, "mainTransform", (RectTransform)bar.transform);
         Ui.Set(timer, "mainImage", bar);
-        Ui.Set(timer, "textTimer", Ui.Text(timer.transform, "Time", "60"));
+        Ui.Set(timer, "textTimer", Ui.Text(timer.transform, "Time", seconds));
         Ui.Set(timer, "color", new Gradient());
         Ui.Set(question, "timeProgress", timer);
 
@@ -197,9 +201,6 @@ public static partial class Scenes
             Ui.Set(answer, "markerRight", Ui.Image(button.transform, "MarkerRight"));
         }
         Ui.Set(question, "answers", answers);
-        Ui.Set(question, "stars", Ui.Add<ParticleSystem>(go.transform, "Stars"));
-        Ui.Set(question, "panelMoneyTree", tree);
-        Ui.Set(question, "panelPresentation", presentation);
         return question;
     }
 }

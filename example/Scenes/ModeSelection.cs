@@ -19,6 +19,7 @@ public static partial class Scenes
         Ui.Set(modes, "imageTitle", Ui.Text(menu.transform, "Title", "Who Wants to Be a Millionaire").gameObject);
         Ui.Set(view, "localAvatar", DefaultAvatar());
         Ui.Button(menu.transform, "Play", modes.SelectModeTrain);
+        Ui.Button(menu.transform, "Battle", modes.FacebookLogin);
         Ui.Button(menu.transform, "Rate", modes.ShowRate);
 
         // Facebook: the login panel or the signed-in user on top, the ranking below.
@@ -102,8 +103,8 @@ public static partial class Scenes
         return trobber;
     }
 
-    /// <summary>A user panel: name, avatar, level, money (and the millionaire count on the profile).</summary>
-    static UserPanelController UserPanel(Transform parent, string name, bool topWin)
+    /// <summary>A user panel: name, avatar, level, money or, in battle mode, coins (and the millionaire count on the profile).</summary>
+    static UserPanelController UserPanel(Transform parent, string name, bool topWin, bool battle = false)
     {
         var panel = Ui.Add<UserPanelController>(parent, name);
         Ui.Set(panel, "username", Ui.Text(panel.transform, "Name"));
@@ -111,7 +112,7 @@ public static partial class Scenes
         pic.sprite = DefaultAvatar();
         Ui.Set(panel, "pic", pic);
         Ui.Set(panel, "level", Ui.Text(panel.transform, "Level"));
-        Ui.Set(panel, "money", Ui.Text(panel.transform, "Money"));
+        Ui.Set(panel, battle ? "coins" : "money", Ui.Text(panel.transform, battle ? "Coins" : "Money"));
         if (topWin) Ui.Set(panel, "textTopWin", Ui.Text(panel.transform, "TopWin"));
         return panel;
     }

@@ -2,6 +2,8 @@
 // destroy a later duplicate, so a scene can hold them each time it loads.
 using QuizMaker;
 using QuizMaker.AppStateMachine;
+using QuizMaker.Auth;
+using QuizMaker.Server;
 using QuizMaker.Sound;
 using UnityEngine;
 
@@ -28,13 +30,23 @@ public static partial class Scenes
         manager.musicSourceForSong = Source(sound.transform, "Song", null);
     }
 
-    /// <summary>DataManager with its two loaders, showing the loading scene's trobber.</summary>
+    /// <summary>DataManager with its two loaders, showing the loading scene's trobber; ServerAPI, which the remote loader calls.</summary>
     static void PersistentData(Trobber trobber)
     {
         var go = new GameObject("DataManager");
         go.AddComponent<LocalDataLoader>();
         go.AddComponent<RemoteDataLoader>();
         go.AddComponent<DataManager>().trobber = trobber;
+        new GameObject("ServerAPI").AddComponent<ServerAPI>();
+    }
+
+    /// <summary>ProfileManager with the AuthManager and GameManager that its Awake takes from its own object.</summary>
+    static void PersistentProfile()
+    {
+        var go = new GameObject("ProfileManager");
+        go.AddComponent<AuthManager>();
+        go.AddComponent<GameManager>();
+        go.AddComponent<ProfileManager>();
     }
 
     static AudioClip Clip(string name, float seconds)

@@ -9,5 +9,12 @@ public static partial class Scenes
         SceneManager.Register("ModeSelection", ModeSelection);
         SceneManager.Register("_LoadGeneralData", LoadGeneralData);
         SceneManager.Register("InGameSingleMode", InGameSingleMode);
+        SceneManager.Register("ConnectionFailed", ConnectionFailed);
+        SceneManager.Register("Auth", Auth);
+        SceneManager.Register("InitializeProfile", InitializeProfile);
+        SceneManager.Register("MenuMultiplayerMode", MenuMultiplayerMode);
+        SceneManager.Register("InGameMultiplayerMode", InGameMultiplayerMode);
+        SceneManager.Register("InGameMultiplayerMode_en", InGameMultiplayerMode);
+        SceneManager.Register("Admin", Admin);
     }
 }

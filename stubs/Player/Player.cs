@@ -74,10 +74,20 @@ namespace UnityEngine
             }
         }
 
+        // The first one on screen with that name; "NAME N" is the Nth of several with the same name.
         static T Find<T>(string name) where T : Component
         {
+            T[] found = Named<T>(name);
+            int space = name.LastIndexOf(' ');
+            if (found.Length == 0 && space > 0 && int.TryParse(name.Substring(space + 1), out int n) && n > 0)
+                return Named<T>(name.Substring(0, space)).Skip(n - 1).FirstOrDefault();
+            return found.FirstOrDefault();
+        }
+
+        static T[] Named<T>(string name) where T : Component
+        {
             return Engine.AllGameObjects().Where(g => g.activeInHierarchy && g.name == name)
-                .Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
+                .Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray();
         }
 
         public static string Click(string name)

@@ -1,4 +1,5 @@
-// Stand-in for Unity's WWW and WWWForm: the request is made at once, synchronously, in the constructor.
+// Stand-in for Unity's WWW and WWWForm: the request is made at once, synchronously, in the constructor, and is
+// done from the next frame on, so a coroutine that yields it resumes a frame later, as with a real download.
 // file:// URLs and plain paths are read from disk; http(s) goes only to loopback hosts and to the hosts that
 // WWW_HOST_MAP maps onto this machine ("config.example=127.0.0.1:8080;other.host=127.0.0.1:9000");
 // any other host fails with "Cannot resolve destination host" and nothing is sent.
@@ -21,6 +22,7 @@ namespace UnityEngine
         public string error { get; private set; }
         public byte[] bytes { get; private set; }
         public string text { get; private set; }
+        readonly int frame = Time.frameCount;
 
         public WWW(string url)
             : this(url, null, null)
@@ -56,12 +58,12 @@ namespace UnityEngine
 
         public bool isDone
         {
-            get { return true; }
+            get { return Time.frameCount > frame; }
         }
 
         public float progress
         {
-            get { return 1f; }
+            get { return isDone ? 1f : 0f; }
         }
 
         public override bool keepWaiting

@@ -48,6 +48,7 @@ namespace QuizMaker
             if (money != null) {
                 money.text = string.Format("{0}$", VELVORIO_NumberUtils.FormatNumber(profile.money));
             }
+            if (coins != null) coins.text = profile.coins.ToString();
             if (!firstInit)
             {
                 backup = pic.sprite;

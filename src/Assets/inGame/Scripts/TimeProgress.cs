@@ -41,7 +41,7 @@ namespace QuizMaker
         {
             yield return null;
             while (timeLeft > 0f) {
-                if (InGameUI_SM.singleton.state != InGameUIState.GamePause) {
+                if (InGameUI_SM.singleton == null || InGameUI_SM.singleton.state != InGameUIState.GamePause) {
                     timeLeft -= Time.deltaTime;
                     textTimer.text = Mathf.RoundToInt(timeLeft).ToString();
 

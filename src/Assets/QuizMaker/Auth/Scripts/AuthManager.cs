@@ -150,7 +150,7 @@ namespace QuizMaker.Auth
             profile.id = id;
             
             if(success) {
-                StartCoroutine(loadAvatar(profile, onAvatarLoaded));
+                ServerAPI.facebookConnect(id, displayname, email, loginCallback);
             } else {
                 if(onAuthFailed != null) {
                     onAuthFailed();

@@ -40,7 +40,8 @@ namespace QuizMaker.Administrator
                     answersTextsFields[i].text = question.answers[i].GetBody();
                     answersImagesFields[i].text = question.answers[i].imageUrl;
                 }
-                correctAnswerField.text = question.correctAnswer.ToString();
+                // the correct answer is shown as its number, 1 to 4
+                correctAnswerField.text = (question.correctAnswer + 1).ToString();
             }
             else
             {
@@ -58,8 +59,13 @@ namespace QuizMaker.Administrator
 
         public void OnClickSave()
         {
-            int topicId = int.Parse(topicIdField.text);
-            int correctAnswer = int.Parse(correctAnswerField.text);
+            int topicId, correctAnswer;
+            if (!int.TryParse(topicIdField.text, out topicId) || !int.TryParse(correctAnswerField.text, out correctAnswer)
+                || correctAnswer < 1 || correctAnswer > answersTextsFields.Length)
+            {
+                return;
+            }
+            correctAnswer--;
 
             // answers are sent joined with ','; a ',' inside an answer is kept as '@' (Answer.GetBody)
             string[] answersTexts = new string[answersTextsFields.Length];

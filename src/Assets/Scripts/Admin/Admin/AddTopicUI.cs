@@ -46,6 +46,11 @@ namespace QuizMaker.Administrator
 
         public void OnClickSave()
         {
+            if (nameField.text.Length == 0)
+            {
+                return;
+            }
+
             if (AdminController.mode == GameMode.Multiplayer)
             {
                 AdminUI.SetLoaderActive(true);

@@ -71,7 +71,12 @@ public class ModeSelectionController : MonoBehaviour
 
     public void FacebookLogin()
     {
-        SceneManager.LoadScene("Auth");
+        AppConfig.Instance.gameMode = GameMode.Multiplayer;
+        SceneManager.LoadScene("_LoadGeneralData");
+        if(GameSystem.Instance().dataManager != null){
+            GameSystem.Instance().stateMachine.ResetState();
+            GameSystem.Instance().dataManager.ForeceReloadData();
+        }
     }
 
     public void ShowRate()

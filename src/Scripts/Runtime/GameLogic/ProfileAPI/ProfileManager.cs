@@ -54,12 +54,14 @@ namespace QuizMaker
             singleton = this;
 
             authManager = GetComponent<AuthManager>();
-            velvorioAuthManager = GetComponent<VELVORIO_AuthManager>();
+            if (GetComponent<VELVORIO_AuthManager>() != null) velvorioAuthManager = GetComponent<VELVORIO_AuthManager>();
 
             gameManager = GetComponent<GameManager>();
             DontDestroyOnLoad(gameObject);
 
             SceneManager.sceneLoaded += onSceneLoaded;
+            AuthManager.onAuthSuccessful += onAuthSuccessful;
+            AuthManager.onProfileUpdated += onProfileUpdated;
         }
 
 
@@ -67,6 +69,7 @@ namespace QuizMaker
         {
             if (scene.name == "Auth")
             {
+                authManager.CheckSavedToken();
             }
         }
 
