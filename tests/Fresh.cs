@@ -34,6 +34,7 @@ public static class Fresh
         }
         finally
         {
+            Server.Stop();
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
             Environment.SetEnvironmentVariable("UNITY_DATA_PATH", null);
             foreach (string setting in new[] { "FB_USER_ID", "FB_USER_NAME", "UNITY_OFFLINE" })

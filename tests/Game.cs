@@ -18,7 +18,8 @@ public static class Game
     /// <summary>Carries out a player command, which must be possible; returns the screen after it.</summary>
     public static string Do(string command)
     {
-        Assert.Null(Player.Execute(command));
+        string error = Player.Execute(command);
+        Assert.True(error == null, error + "\n" + Player.Screen());
         return Player.Screen();
     }
 
@@ -26,24 +27,24 @@ public static class Game
     public static string WaitFor(string text, int seconds = 30)
     {
         for (int i = 0; i < seconds && !Player.Screen().Contains(text); i++) Do("wait 1");
-        Assert.Contains(text, Player.Screen());
+        Assert.True(Player.Screen().Contains(text), "no \"" + text + "\" on screen:\n" + Player.Screen());
         return Player.Screen();
     }
 
     /// <summary>The question on screen, as the data file holds it.</summary>
-    public static JsonElement Question()
+    public static JsonElement Question(string file = null)
     {
         string line = Player.Screen().Split('\n').First(l => l.Trim().StartsWith("Question: "));
         string body = line.Trim().Substring("Question: ".Length).Replace(" / ?", "");
-        string file = Path.Combine(Fresh.Assets, "StreamingAssets", "localData", "questionsData.json");
-        return JsonDocument.Parse(File.ReadAllText(file)).RootElement.GetProperty("questions").EnumerateArray()
+        file = file ?? Path.Combine(Fresh.Assets, "StreamingAssets", "localData", "questionsData.json");
+        return JsonDocument.Parse(File.ReadAllText(file), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip }).RootElement.GetProperty("questions").EnumerateArray()
             .First(q => q.GetProperty("body").GetString() == body);
     }
 
     /// <summary>The names of the answer buttons on screen, right or wrong for the question on screen.</summary>
-    public static string[] Answers(bool right)
+    public static string[] Answers(bool right, string file = null)
     {
-        JsonElement q = Question();
+        JsonElement q = Question(file);
         string correct = q.GetProperty("answers")[q.GetProperty("correctAnswer").GetInt32()].GetProperty("body").GetString();
         string[] lines = Player.Screen().Split('\n').Select(l => l.Trim()).ToArray();
         return Enumerable.Range(1, 4).Where(i => lines.Contains("[Answer" + i + "]"))

@@ -1,6 +1,7 @@
 // Stand-in for the game's quiz server (battle mode and admin tool): not a rebuild, only what the client's calls
-// need. In memory, seeded from data.json; on 127.0.0.1 only. Form posts in (the URL path is the action), JSON out
-// in the shape the client's Response classes parse, with "error" {id 0} on success and id > 0 on errors.
+// need. In memory, seeded from data.json (settings, topics, questions and, if given, users); on 127.0.0.1 only.
+// Form posts in (the URL path is the action), JSON out in the shape the client's Response classes parse,
+// with "error" {id 0} on success and id > 0 on errors.
 // Also serves the two fixed files the game fetches (currentversion.json, the more-games list) as they are, and a
 // blank PNG for any .png path. A raw HTTP/1.1 reader on a TcpListener: HttpListener routes by the Host header, and
 // the WWW stand-in sends the mapped hosts' names (config.example...), which a 127.0.0.1 prefix turns away.
@@ -63,6 +64,7 @@ namespace GameServer
         public GameSettings settings;
         public List<Topic> topics;
         public List<Question> questions;
+        public List<User> users;
     }
 
     class User
@@ -131,7 +133,7 @@ namespace GameServer
 
         readonly string folder;
         readonly Data data;
-        readonly List<User> users = new List<User>();
+        readonly List<User> users;
         readonly List<Game> games = new List<Game>();
         readonly Dictionary<string, Request> requests = new Dictionary<string, Request>();
         readonly object gate = new object();
@@ -142,6 +144,7 @@ namespace GameServer
         {
             folder = Path.GetDirectoryName(Path.GetFullPath(dataFile));
             data = JsonSerializer.Deserialize<Data>(File.ReadAllText(dataFile), Json);
+            users = data.users ?? new List<User>();
         }
 
         /// <summary>The port listened on (the one chosen by the system when Start was given 0).</summary>

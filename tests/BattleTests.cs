@@ -1,0 +1,247 @@
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+// B1–B7: battle mode against the quiz server stand-in, the opponent played over HTTP.
+public class BattleTests
+{
+    // Battle from mode selection, sign up as ann, follow two topics: the battle menu.
+    static void ToMenu()
+    {
+        Game.Start();
+        Game.Do("click Battle");
+        Game.WaitFor("== Auth ==");
+        Game.Do("type NewUsername ann");
+        Game.Do("type NewPassword pw");
+        Game.Do("click SignUp");
+        Game.WaitFor("== InitializeProfile ==");
+        Game.Do("click General Knowledge");
+        Game.Do("click Geography");
+        Game.Do("click Follow");
+        Game.WaitFor("== MenuMultiplayerMode ==");
+    }
+
+    // Play on General Knowledge, and bob (over HTTP) takes the game: returns bob's token and the game.
+    static (string token, JsonElement game) Match()
+    {
+        string bob = Server.SignUp("bob");
+        Game.Do("click General Knowledge");
+        Game.Do("click Play");
+        Game.WaitFor("Searching for an opponent");
+        JsonElement found = Server.Post("find-game", "token", bob, "topic", "1");
+        Assert.Equal("ready", found.GetProperty("status").GetString());
+        JsonElement game = found.GetProperty("game");
+        string id = game.GetProperty("id").GetString();
+        Game.WaitFor("== InGameMultiplayerMode_en ==");
+        for (int i = 0; i < 20 && Server.Post("wait-for-another-player", "token", bob, "game_id", id).GetProperty("readyString").GetString() != "true"; i++)
+            Game.Do("wait 0.5");
+        return (bob, game);
+    }
+
+    // bob answers every question, right or wrong.
+    static void Answers(string bob, JsonElement game, bool right)
+    {
+        foreach (JsonElement q in game.GetProperty("questions").EnumerateArray())
+        {
+            int correct = q.GetProperty("correctAnswer").GetInt32();
+            Server.Post("answer", "token", bob, "game_id", game.GetProperty("id").GetString(),
+                "question_id", q.GetProperty("id").GetInt32().ToString(), "answer_id", (right ? correct : (correct + 1) % 4).ToString());
+        }
+    }
+
+    [Fact]
+    public void BattleLoadsTheServersTopicsForAuthAndHidesNewerOnes() => Fresh.Run(static () =>
+    {
+        Server.Start();
+        Game.Start();
+        Game.Do("click Battle");
+        Game.WaitFor("== Auth ==");
+        Game.Do("type NewUsername ann");
+        Game.Do("type NewPassword pw");
+        Game.Do("click SignUp");
+        string screen = Game.WaitFor("== InitializeProfile ==");
+        Assert.Contains("[Science]", screen);
+        Assert.DoesNotContain("Song Quiz", screen);
+    });
+
+    [Fact]
+    public void ServerErrorLeadsToConnectionFailed() => Fresh.Run(static () =>
+    {
+        using (Server.Answering("{\"error\":{\"id\":7,\"message\":\"Down\"}}"))
+        {
+            Game.Start();
+            Game.Do("click Battle");
+            string screen = Game.WaitFor("== ConnectionFailed ==");
+            Assert.Contains("[Retry]", screen);
+            Game.Do("click Back");
+            Game.WaitFor("== ModeSelection ==");
+        }
+    });
+
+    [Fact]
+    public void SignInChecksThePasswordAndTheSavedTokenSignsInAgain() => Fresh.Run(static () =>
+    {
+        Server.Start();
+        Server.SignUp("ann");
+        Game.Start();
+        Game.Do("click Battle");
+        Game.WaitFor("== Auth ==");
+        Game.Do("type Password pw");
+        Game.Do("click SignIn");
+        Assert.Contains("== Auth ==", Game.Do("wait 1"));
+        Assert.DoesNotContain("Error: ", Player.Screen());
+        Game.Do("type Username ann");
+        Game.Do("type Password wrong");
+        Game.Do("click SignIn");
+        Game.WaitFor("Error: Wrong username or password");
+        Game.Do("type Password pw");
+        Game.Do("click SignIn");
+        Game.WaitFor("== InitializeProfile ==");
+    }, static () =>
+    {
+        Game.Start();
+        Game.Do("click Battle");
+        Game.WaitFor("== InitializeProfile ==");
+    });
+
+    [Fact]
+    public void FollowNeedsTheRequiredTopicsAndLeadsToTheMenu() => Fresh.Run(static () =>
+    {
+        Server.Start();
+        Game.Start();
+        Game.Do("click Battle");
+        Game.WaitFor("== Auth ==");
+        Game.Do("type NewUsername ann");
+        Game.Do("type NewPassword pw");
+        Game.Do("click SignUp");
+        Game.WaitFor("== InitializeProfile ==");
+        Assert.Contains("[Follow] (disabled)", Game.Do("click General Knowledge"));
+        Assert.DoesNotContain("[Follow] (disabled)", Game.Do("click Geography"));
+        Game.Do("click Follow");
+        Assert.Contains("Coins: 100", Game.WaitFor("== MenuMultiplayerMode =="));
+        Game.Do("click Settings");
+        Game.Do("click SignOut");
+        Game.WaitFor("== Auth ==");
+    });
+
+    [Fact]
+    public void TopicPopupShowsItsFiguresAndFindsAGame() => Fresh.Run(static () =>
+    {
+        Server.Start();
+        ToMenu();
+        Game.Do("click General Knowledge");
+        Assert.Contains("Questions: 6", Game.Do("wait 1"));
+        Game.Do("click Play");
+        Game.WaitFor("Searching for an opponent");
+        Game.Do("click Stop");
+        Assert.DoesNotContain("Searching for an opponent", Game.Do("wait 1"));
+    });
+
+    [Fact]
+    public void PlayNeedsTwentyCoins() => Fresh.Run(static () =>
+    {
+        JsonNode data = JsonNode.Parse(File.ReadAllText(Server.DataFile), null, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip });
+        data["users"] = JsonNode.Parse("[{\"id\":\"9\",\"username\":\"poor\",\"passwordHash\":\"" + QuizMaker.Util.Sha256("pw")
+            + "\",\"displayname\":\"poor\",\"token\":\"t9\",\"coins\":10,\"topics\":[1,2]}]");
+        string file = Path.Combine(Fresh.Persistent, "server-data.json");
+        File.WriteAllText(file, data.ToJsonString());
+        Server.Start(file);
+        Game.Start();
+        Game.Do("click Battle");
+        Game.WaitFor("== Auth ==");
+        Game.Do("type Username poor");
+        Game.Do("type Password pw");
+        Game.Do("click SignIn");
+        Assert.Contains("Coins: 10", Game.WaitFor("== MenuMultiplayerMode =="));
+        Game.Do("click General Knowledge");
+        Assert.Contains("{dialog", Game.Do("click Play"));
+        Assert.DoesNotContain("Searching for an opponent", Player.Screen());
+    });
+
+    [Fact]
+    public void AWholeBattleWonAgainstTheOpponentPaysTheBet() => Fresh.Run(static () =>
+    {
+        Server.Start();
+        ToMenu();
+        var (bob, game) = Match();
+        Answers(bob, game, false);
+        for (int i = 0; i < game.GetProperty("questions").GetArrayLength(); i++)
+        {
+            Game.WaitFor("[Answer1]");
+            Game.Do("click " + Game.Answers(true, Server.DataFile)[0]);
+            Game.Do("wait 1");
+        }
+        Game.WaitFor("You won!", 60);
+        Game.WaitFor("[OK]");
+        Game.Do("click OK");
+        Assert.Contains("Coins: 140", Game.WaitFor("== MenuMultiplayerMode ==", 60));
+        Game.Do("click Histories");
+        Assert.Contains("bob", Game.Do("wait 2"));
+    });
+
+    [Fact]
+    public void TimeUpSkipsTheQuestionAndALostBattleCostsTheBet() => Fresh.Run(static () =>
+    {
+        Server.Start();
+        ToMenu();
+        var (bob, game) = Match();
+        Answers(bob, game, true);
+        Game.WaitFor("You lost!", 200);
+        Game.WaitFor("[OK]");
+        Game.Do("click OK");
+        Assert.Contains("Coins: 60", Game.WaitFor("== MenuMultiplayerMode ==", 60));
+    });
+
+    [Fact]
+    public void ASilentOpponentLosesTheConnection() => Fresh.Run(static () =>
+    {
+        Server.Start();
+        ToMenu();
+        Match();
+        ((GameServer.QuizServer)System.AppDomain.CurrentDomain.GetData("quiz-server")).ConnectionTimeout = System.TimeSpan.FromSeconds(0.5);
+        System.Threading.Thread.Sleep(1000);
+        Game.WaitFor("lost the connection", 60);
+        Game.Do("click BackToMenu");
+        Game.WaitFor("== MenuMultiplayerMode ==");
+    });
+
+    [Fact]
+    public void BattleListShowsAnotherPlayersRequest() => Fresh.Run(static () =>
+    {
+        Server.Start();
+        ToMenu();
+        Server.Post("find-game", "token", Server.SignUp("bob"), "topic", "1");
+        Game.Do("click Battles");
+        Game.WaitFor("bob", 5);
+    });
+
+    [Fact]
+    public void AVideoGivesFreeCoins() => Fresh.Run(static () =>
+    {
+        Server.Start();
+        ToMenu();
+        Game.Do("click FreeCoins");
+        Game.Do("click WatchVideo");
+        Game.WaitFor("Coins: 120", 5);
+    });
+
+    [Fact]
+    public void FacebookConnectGetsAServerProfile() => Fresh.Run(static () =>
+    {
+        Server.Start();
+        System.Environment.SetEnvironmentVariable("FB_USER_ID", "3003");
+        System.Environment.SetEnvironmentVariable("FB_USER_NAME", "Cy Lim");
+        Game.Start();
+        Game.Do("click Battle");
+        Game.WaitFor("== Auth ==");
+        Game.Do("click FacebookConnect");
+        Game.WaitFor("== InitializeProfile ==");
+        Game.Do("click General Knowledge");
+        Game.Do("click Geography");
+        Game.Do("click Follow");
+        Assert.Contains("Name: Cy Lim", Game.WaitFor("== MenuMultiplayerMode =="));
+    });
+}
