@@ -37,7 +37,7 @@ public static class Fresh
             Server.Stop();
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
             Environment.SetEnvironmentVariable("UNITY_DATA_PATH", null);
-            foreach (string setting in new[] { "FB_USER_ID", "FB_USER_NAME", "UNITY_OFFLINE" })
+            foreach (string setting in new[] { "FB_USER_ID", "FB_USER_NAME", "UNITY_OFFLINE", "ADS_NO_VIDEO", "WWW_HOST_MAP" })
                 Environment.SetEnvironmentVariable(setting, null);
             try { Directory.Delete(root, true); } catch (IOException) { }
         }

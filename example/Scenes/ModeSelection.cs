@@ -66,6 +66,28 @@ public static partial class Scenes
         Ui.Set(ranking, "rankTopLevelController", RankList(ranking.transform, "LevelList", RankType.TopLevel, profile));
         Ui.Set(ranking, "rankTopWinController", RankList(ranking.transform, "WinList", RankType.TopWin, profile));
         Ui.Button(ranking.transform, "CloseRanking", ranking.Hide);
+
+        // More games: the list from the more-games URL, each game's banner a button to its store page.
+        var more = Ui.Add<VELVORIO_MoreGameController>(canvas, "MoreGamesPanel", false);
+        Ui.Button(bottom.transform, "MoreGames", more.Show);
+        var moreScroll = more.gameObject.AddComponent<ScrollRect>();
+        moreScroll.content = (RectTransform)Ui.Node(more.transform, "Games").transform;
+        Ui.Set(more, "scrollRect", moreScroll);
+        Ui.Set(more, "content", moreScroll.content);
+        var game = Ui.Add<VELVORIO_MoreGameItemUI>(moreScroll.content, "Game");
+        game.image = game.gameObject.AddComponent<Image>();
+        game.button = game.gameObject.AddComponent<Button>();
+        game.isDefault = true;
+        Ui.Set(more, "defaultItem", (RectTransform)game.transform);
+        more.panelWaiting = Ui.Add<VELVORIO_PanelWaiting>(more.transform, "Waiting", false);
+        more.panelWaiting.trobber = Trobber(more.panelWaiting.transform, "Loading...");
+        Ui.Button(more.transform, "CloseMoreGames", more.Hide);
+
+        var email = bottom.AddComponent<SendEmail>();
+        Ui.Set(email, "email", "feedback@example.com");
+        Ui.Set(email, "subject_text", "Feedback");
+        Button feedback = Ui.Button(bottom.transform, "Feedback");
+        feedback.onClick.AddPersistentListener(() => email.SendEmailTO((RectTransform)feedback.transform));
     }
 
     /// <summary>A ranking list: its rows (an inactive row template), my row and the waiting panel.</summary>

@@ -1,9 +1,9 @@
 // Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): a plain ad stand-in. Banners show and hide (the
 // ones showing are listed in BannerView.Visible for the player to print); an interstitial always loads, and when
-// shown is recorded (InterstitialAd.LastShown, ShownCount) and closed at once; the rewarded video loads on request
-// and, when shown, raises opening, started, rewarded and closed, in that order. With
+// shown is printed by the player and closed at once; the rewarded video loads on request and, when shown, raises
+// opening, started, rewarded (unless a test skips it) and closed, in that order. With
 // RewardBasedVideoAd.VideosAvailable off (also when the environment variable ADS_NO_VIDEO is 1) a video request
-// fails, raising OnAdFailedToLoad. Everything happens at once, inside the call.
+// fails, raising OnAdFailedToLoad, and a loaded one is no longer ready. Everything happens at once, inside the call.
 using System;
 using System.Collections.Generic;
 
@@ -88,10 +88,6 @@ namespace GoogleMobileAds.Api
 
     public class InterstitialAd
     {
-        public static InterstitialAd LastShown { get; private set; }
-
-        public static int ShownCount { get; private set; }
-
         private bool loaded;
 
         public InterstitialAd(string adUnitId)
@@ -122,8 +118,7 @@ namespace GoogleMobileAds.Api
                 return;
             }
             loaded = false;
-            LastShown = this;
-            ShownCount++;
+            UnityEngine.Player.Notice("interstitial ad shown");
             if (OnAdClosed != null)
             {
                 OnAdClosed(this, EventArgs.Empty);
@@ -139,6 +134,9 @@ namespace GoogleMobileAds.Api
     public class RewardBasedVideoAd
     {
         public static bool VideosAvailable = Environment.GetEnvironmentVariable("ADS_NO_VIDEO") != "1";
+
+        /// <summary>A test's own call: the next video shown is skipped (closed without a reward).</summary>
+        public static bool SkipNext;
 
         private static RewardBasedVideoAd instance;
 
@@ -194,7 +192,7 @@ namespace GoogleMobileAds.Api
 
         public bool IsLoaded()
         {
-            return loaded;
+            return loaded && VideosAvailable;
         }
 
         public void Show()
@@ -212,10 +210,12 @@ namespace GoogleMobileAds.Api
             {
                 OnAdStarted(this, EventArgs.Empty);
             }
-            if (OnAdRewarded != null)
+            UnityEngine.Player.Notice(SkipNext ? "video ad skipped" : "video ad watched");
+            if (OnAdRewarded != null && !SkipNext)
             {
                 OnAdRewarded(this, new Reward { Type = "coins", Amount = 1 });
             }
+            SkipNext = false;
             if (OnAdClosed != null)
             {
                 OnAdClosed(this, EventArgs.Empty);

@@ -1,6 +1,6 @@
 // Stand-in for the Android local notifications plugin (LocalNotification): a device stand-in that only records.
 // SendNotification puts a notification in Scheduled (replacing one with the same id); CancelNotification takes it
-// out and adds the id to Cancelled. The player prints both lists.
+// out and adds the id to Cancelled. The player prints each as it happens.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -36,11 +36,14 @@ public static class LocalNotification
             DelaySeconds = delay,
             Time = DateTime.Now.AddSeconds(delay)
         });
+        // the delay is in whole seconds: the time is shown to the nearest minute
+        UnityEngine.Player.Notice("notification " + id + " scheduled for " + DateTime.Now.AddSeconds(delay + 30).ToString("yyyy-MM-dd HH:mm") + ": " + message);
     }
 
     public static void CancelNotification(int id)
     {
         Scheduled.RemoveAll(n => n.Id == id);
         Cancelled.Add(id);
+        UnityEngine.Player.Notice("notification " + id + " cancelled");
     }
 }

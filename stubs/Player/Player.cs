@@ -1,6 +1,7 @@
 // Stand-in for the Unity player on a device: runs frames, reads typed commands (from the console or a piped file)
 // and prints the screen as text after each one. Tests drive the same calls.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -17,6 +18,14 @@ namespace UnityEngine
         public const float CommandTime = 0.5f;
 
         public const string Help = "commands: click NAME | type NAME TEXT | toggle NAME | press ACTION | key escape | wait SECONDS | pause | resume | look | quit";
+
+        static readonly List<string> notices = new List<string>();
+
+        /// <summary>What the device did during the command (a URL opened, an ad shown, a notification), printed with the screen.</summary>
+        public static void Notice(string text)
+        {
+            notices.Add(text);
+        }
 
         /// <summary>Loads the first scene and lets the game start.</summary>
         public static void Start(string scene)
@@ -45,6 +54,7 @@ namespace UnityEngine
         /// <summary>Carries out one command; returns an error message, or null.</summary>
         public static string Execute(string command)
         {
+            notices.Clear();
             string[] parts = command.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
             string verb = parts[0].ToLowerInvariant();
             string arg = parts.Length > 1 ? command.Substring(command.IndexOf(' ') + 1).Trim() : "";
@@ -163,6 +173,8 @@ namespace UnityEngine
             }
             foreach (BannerView banner in BannerView.Visible)
                 screen.AppendLine("{banner " + banner.Position + "}");
+            foreach (string notice in notices)
+                screen.AppendLine("{" + notice + "}");
             foreach (MNNativeDialog dialog in MNP.Dialogs)
                 screen.AppendLine("{dialog " + dialog.Title + ": " + dialog.Message + " " + string.Join(" ", dialog.Buttons.Select(b => "[" + b + "]")) + "}");
             return screen.ToString();

@@ -57,7 +57,7 @@ namespace UnityEngine
 
         public static void OpenURL(string url)
         {
-            Console.WriteLine("[OpenURL] " + url);
+            Player.Notice("open " + url);
         }
 
         public static void Quit()
