@@ -8,8 +8,8 @@ using Xunit;
 // B1–B7: battle mode against the quiz server stand-in, the opponent played over HTTP.
 public class BattleTests
 {
-    // Battle from mode selection, sign up as ann, follow two topics: the battle menu.
-    static void ToMenu()
+    // Battle from mode selection, sign up as ann: the topics to follow.
+    static string SignUp()
     {
         Game.Start();
         Game.Do("click Battle");
@@ -17,7 +17,13 @@ public class BattleTests
         Game.Do("type NewUsername ann");
         Game.Do("type NewPassword pw");
         Game.Do("click SignUp");
-        Game.WaitFor("== InitializeProfile ==");
+        return Game.WaitFor("== InitializeProfile ==");
+    }
+
+    // Signed up, two topics followed: the battle menu.
+    static void ToMenu()
+    {
+        SignUp();
         Game.Do("click General Knowledge");
         Game.Do("click Geography");
         Game.Do("click Follow");
@@ -56,13 +62,7 @@ public class BattleTests
     public void BattleLoadsTheServersTopicsForAuthAndHidesNewerOnes() => Fresh.Run(static () =>
     {
         Server.Start();
-        Game.Start();
-        Game.Do("click Battle");
-        Game.WaitFor("== Auth ==");
-        Game.Do("type NewUsername ann");
-        Game.Do("type NewPassword pw");
-        Game.Do("click SignUp");
-        string screen = Game.WaitFor("== InitializeProfile ==");
+        string screen = SignUp();
         Assert.Contains("[Science]", screen);
         Assert.DoesNotContain("Song Quiz", screen);
     });
@@ -111,13 +111,7 @@ public class BattleTests
     public void FollowNeedsTheRequiredTopicsAndLeadsToTheMenu() => Fresh.Run(static () =>
     {
         Server.Start();
-        Game.Start();
-        Game.Do("click Battle");
-        Game.WaitFor("== Auth ==");
-        Game.Do("type NewUsername ann");
-        Game.Do("type NewPassword pw");
-        Game.Do("click SignUp");
-        Game.WaitFor("== InitializeProfile ==");
+        SignUp();
         Assert.Contains("[Follow] (disabled)", Game.Do("click General Knowledge"));
         Assert.DoesNotContain("[Follow] (disabled)", Game.Do("click Geography"));
         Game.Do("click Follow");

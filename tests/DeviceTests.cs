@@ -10,8 +10,11 @@ public class DeviceTests
 {
     static readonly string[] Lifelines = { "FiftyFifty", "AskAudience", "CallFriend", "AskExpert", "ChangeQuestion" };
 
-    static void UseAllLifelines()
+    // Every lifeline used: the gift's video popup.
+    static void ToGiftVideo()
     {
+        Game.Start();
+        Game.PlayToFirstQuestion();
         foreach (string lifeline in Lifelines)
         {
             Assert.DoesNotContain("[Gift]", Player.Screen());
@@ -19,17 +22,15 @@ public class DeviceTests
             if (lifeline == "ChangeQuestion") Game.Do("wait 3");
             else if (lifeline != "FiftyFifty") { Game.WaitFor("[OK]"); Game.Do("click OK"); }
         }
+        Game.WaitFor("[Gift]");
+        Game.Do("click Gift");
+        Game.WaitFor("[WatchVideo]");
     }
 
     [Fact]
     public void GiftVideoGivesTheLifelinesBack() => Fresh.Run(static () =>
     {
-        Game.Start();
-        Game.PlayToFirstQuestion();
-        UseAllLifelines();
-        Game.WaitFor("[Gift]");
-        Game.Do("click Gift");
-        Game.WaitFor("[WatchVideo]");
+        ToGiftVideo();
         Assert.Contains("{video ad watched}", Game.Do("click WatchVideo"));
         Game.Do("wait 1");
         Assert.DoesNotContain("(disabled)", Player.Screen());
@@ -38,12 +39,7 @@ public class DeviceTests
     [Fact]
     public void ASkippedVideoGivesNothing() => Fresh.Run(static () =>
     {
-        Game.Start();
-        Game.PlayToFirstQuestion();
-        UseAllLifelines();
-        Game.WaitFor("[Gift]");
-        Game.Do("click Gift");
-        Game.WaitFor("[WatchVideo]");
+        ToGiftVideo();
         RewardBasedVideoAd.SkipNext = true;
         Assert.Contains("{video ad skipped}", Game.Do("click WatchVideo"));
         Game.Do("wait 1");
