@@ -138,6 +138,11 @@ namespace QuizMaker
 			{
 				this.LogTest(18);
 				userProfile = GameSystem.Instance().userProfile;
+				userProfile.id = profile.id;
+				userProfile.fbID = profile.fbID;
+				userProfile.displayname = profile.displayname;
+				userProfile.avatar = profile.avatar;
+				GameSystem.Instance().SaveUserProfileLocal();
 				Debug.Log("Take profile from local");
 			}
 			this.LogTest(19);

@@ -31,9 +31,12 @@ public class AdminTests
         Game.Do("click Save");
         Game.Do("click Remove 2");
         Game.Do("click AddQuestion");
-        foreach (string field in new[] { "TopicId 1", "Body Which gas do plants take in", "Answer1 Oxygen", "Answer2 Carbon dioxide",
+        foreach (string field in new[] { "TopicId 9", "Body Which gas do plants take in", "Answer1 Oxygen", "Answer2 Carbon dioxide",
             "Answer3 Nitrogen", "Answer4 Helium", "CorrectAnswer 2" })
             Game.Do("type " + field);
+        Game.Do("click Save");
+        Assert.DoesNotContain("Which gas do plants take in", Local("questionsData.json"));
+        Game.Do("type TopicId 1");
         Game.Do("click Save");
         string questions = Local("questionsData.json");
         Assert.Contains("Which planet is the Red Planet", questions);
@@ -44,8 +47,18 @@ public class AdminTests
         Game.Start();
         Game.PlayToFirstQuestion();
         Question added = LocalDataLoader.GetQuestionsData().questions.Single(q => q.body == "Which gas do plants take in");
-        Assert.Equal("Carbon dioxide", added.answers[added.correctAnswer].body);
+        Assert.Equal("Carbon dioxide", added.answers.Single(a => a.id == added.correctAnswer).body);
         Assert.Contains(LocalDataLoader.GetQuestionsData().questions, q => q.body == "Which planet is the Red Planet");
+    }, static () =>
+    {
+        Game.Start("Admin");
+        Game.Do("click LocalMode");
+        Game.Do("click Topics");
+        Game.Do("click Remove 1");
+        Game.Do("click Back");
+        Game.Do("click Questions");
+        Assert.DoesNotContain("\"topicId\"", Local("questionsData.json"));
+        Assert.DoesNotContain("Exception", File.ReadAllText(Path.Combine(Fresh.Persistent, "Player.log")));
     });
 
     [Fact]

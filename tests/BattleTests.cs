@@ -37,11 +37,12 @@ public class BattleTests
         Game.Do("click General Knowledge");
         Game.Do("click Play");
         Game.WaitFor("Searching for an opponent");
+        Assert.Equal("searching", Server.Post("find-game", "token", bob, "topic", "1").GetProperty("status").GetString());
+        Game.WaitFor("== InGameMultiplayerMode_en ==");
         JsonElement found = Server.Post("find-game", "token", bob, "topic", "1");
         Assert.Equal("ready", found.GetProperty("status").GetString());
         JsonElement game = found.GetProperty("game");
         string id = game.GetProperty("id").GetString();
-        Game.WaitFor("== InGameMultiplayerMode_en ==");
         for (int i = 0; i < 20 && Server.Post("wait-for-another-player", "token", bob, "game_id", id).GetProperty("readyString").GetString() != "true"; i++)
             Game.Do("wait 0.5");
         return (bob, game);
@@ -132,6 +133,9 @@ public class BattleTests
         Game.WaitFor("Searching for an opponent");
         Game.Do("click Stop");
         Assert.DoesNotContain("Searching for an opponent", Game.Do("wait 1"));
+        string bob = Server.SignUp("bob");
+        for (int i = 0; i < 2; i++, Game.Do("wait 2"))
+            Assert.Equal("searching", Server.Post("find-game", "token", bob, "topic", "1").GetProperty("status").GetString());
     });
 
     [Fact]

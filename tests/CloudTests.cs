@@ -115,18 +115,30 @@ public class CloudTests
         Game.Start();
         Game.Do("click ConnectFacebook");
         Assert.Contains("Money: 700$", Player.Screen());
-        string id = Users().Single().Key;
-        JsonObject db = (JsonObject)JsonNode.Parse(File.ReadAllText(Database));
-        db["Users"][id]["money"] = 9000;
-        db["Users"][id]["statistic"]["totalGames"] = 5;
-        File.WriteAllText(Database, db.ToJsonString());
+        Assert.Contains("Name: Ann Lee", Player.Screen());
+        SetCloud(9000, 5);
     }, static () =>
     {
         SignInAs("1001", "Ann Lee");
         Game.Start();
         Assert.Contains("Money: 9,000$", Game.Do("wait 1"));
         Assert.Contains("\"money\":\"9000\"", File.ReadAllText(Path.Combine(Fresh.Persistent, "tmp.ab.1.json")));
+        SetCloud(5, 1);
+    }, static () =>
+    {
+        SignInAs("1001", "Ann Lee");
+        Game.Start();
+        Assert.Contains("Money: 9,000$", Game.Do("wait 1"));
     });
+
+    static void SetCloud(long money, int totalGames)
+    {
+        string id = Users().Single().Key;
+        JsonObject db = (JsonObject)JsonNode.Parse(File.ReadAllText(Database));
+        db["Users"][id]["money"] = money;
+        db["Users"][id]["statistic"]["totalGames"] = totalGames;
+        File.WriteAllText(Database, db.ToJsonString());
+    }
 
     [Fact]
     public void CancelledLoginAndSignedOutGamesWriteNothing() => Fresh.Run(static () =>

@@ -49,5 +49,8 @@ public class SinglePlayerTests
         Game.Do("click " + Game.Answers(true)[0]);
         Game.WaitFor("You are a millionaire");
         Game.WaitFor("Prize: 1,000,000$");
+        Game.WaitFor("[EndGame]");
+        Game.Do("click EndGame");
+        Assert.Contains("\"money\":\"1000000\"", File.ReadAllText(Path.Combine(Fresh.Persistent, "tmp.ab.1.json")));
     });
 }

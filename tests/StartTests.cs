@@ -26,5 +26,6 @@ public class StartTests
         Game.Start();
         Assert.Contains("{dialog", Game.Do("click Rate"));
         Assert.Contains("Please help to rate it?", Player.Screen());
+        Assert.Contains("{open https://play.google.com/", Game.Do("press Rate"));
     });
 }

@@ -180,6 +180,12 @@ namespace QuizMaker.Auth
 		public void LoginDirectlyToFirebase()
 		{
 			UserProfile userProfile = GameSystem.Instance().userProfile;
+			userProfile = new UserProfile
+			{
+				displayname = userProfile.displayname,
+				fbID = userProfile.fbID,
+				id = userProfile.id
+			};
 			VELVORIO_FirebaseAPI.signIn(userProfile, AccessToken.CurrentAccessToken.TokenString, delegate(bool sucess, UserProfileResponse response)
 			{
 				if (sucess)

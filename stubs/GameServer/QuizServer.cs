@@ -99,7 +99,7 @@ namespace GameServer
         public string id;
         public User user;
         public int topic;
-        public DateTime lastUpdate;
+        public DateTime created, lastUpdate;
         public Game game;
     }
 
@@ -620,8 +620,9 @@ namespace GameServer
 
         #region Battles
 
-        // The first call searches (or takes another player's search on the topic at once); the searching player
-        // calls again until the game is there. Both get status "ready" and the game from their side.
+        // The first call searches; the searching player calls again until the game is there. A call takes another
+        // player's search on the topic only if that search was polled since the caller began searching, so a search
+        // the client stopped (it tells the server nothing) is never taken. Both get status "ready" and the game.
         object FindGame(Dictionary<string, string> f)
         {
             User u = Auth(f);
@@ -639,7 +640,14 @@ namespace GameServer
                 }
                 mine = null;
             }
-            Request open = requests.Values.FirstOrDefault(r => r.game == null && r.topic == topic.id && r.user != u && now - r.lastUpdate < ConnectionTimeout);
+            if (mine == null || mine.topic != topic.id)
+            {
+                mine = new Request { id = "r" + (++requestCount), user = u, topic = topic.id, created = now };
+                requests[u.id] = mine;
+            }
+            mine.lastUpdate = now;
+            Request open = requests.Values.FirstOrDefault(r => r.game == null && r.topic == topic.id && r.user != u
+                && r.lastUpdate > mine.created && now - r.lastUpdate < ConnectionTimeout);
             if (open != null)
             {
                 List<Question> pool = data.questions.Where(q => q.topicId == topic.id).ToList();
@@ -662,12 +670,6 @@ namespace GameServer
                 requests.Remove(u.id);
                 return Ok("status", "ready", "game", GameInfo(g, 1));
             }
-            if (mine == null || mine.topic != topic.id)
-            {
-                mine = new Request { id = "r" + (++requestCount), user = u, topic = topic.id };
-                requests[u.id] = mine;
-            }
-            mine.lastUpdate = now;
             return Ok("status", "searching");
         }
 

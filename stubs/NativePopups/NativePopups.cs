@@ -2,7 +2,7 @@
 // kept as static state for the player to print. Show() puts a dialog on screen (MNP.Dialogs, the newest last);
 // MNP.Press(action) picks the button with that title on the newest dialog that has one, closes that dialog, runs
 // the button's listener and then the dismiss listener, as an Android dialog does. MNP.ShowPreloader shows a
-// dialog without buttons until MNP.HidePreloader.
+// dialog without buttons until MNP.HidePreloader. The rate dialog's Rate opens the store page it was given.
 using System;
 using System.Collections.Generic;
 
@@ -96,10 +96,11 @@ public class MNRateUsPopup : MNNativeDialog
     private Action rateListener;
     private Action declineListener;
     private Action remindListener;
+    private string androidAppUrl;
 
     public MNRateUsPopup(string title, string message, string rate, string decline, string remind) : base(title, message)
     {
-        AddButton(rate, () => Call(rateListener));
+        AddButton(rate, () => { UnityEngine.Application.OpenURL(androidAppUrl); Call(rateListener); });
         AddButton(decline, () => Call(declineListener));
         AddButton(remind, () => Call(remindListener));
     }
@@ -118,6 +119,7 @@ public class MNRateUsPopup : MNNativeDialog
 
     public void SetAndroidAppUrl(string appUrl)
     {
+        androidAppUrl = appUrl;
     }
 
     public void AddRateUsListener(Action callback)

@@ -90,6 +90,11 @@ namespace QuizMaker.Administrator
             }
             else if (AdminController.mode == GameMode.Single)
             {
+                // a topic the local data doesn't hold is refused, as the server refuses it
+                if (GeneralData.getTopicById(topicId) == null)
+                {
+                    return;
+                }
                 if (question != null)
                 {
                     LocalDataLoader.EditQuestion(question.id, topicId, bodyField.text, imageUrlField.text, answersTexts, answersImages, correctAnswer);

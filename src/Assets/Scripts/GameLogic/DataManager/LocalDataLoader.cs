@@ -253,8 +253,10 @@ namespace QuizMaker
             int index = list.FindIndex(x => x.id == id);
             list.RemoveAt(index);
             generalData.topics = list.ToArray();
+            questionsData.questions.RemoveAll(x => x.topicId == id);
 
             SaveGeneralData(generalData);
+            SaveQuestion(LocalDataLoader.questionsData);
         }
     }
 

@@ -31,7 +31,7 @@ namespace QuizMaker.MenuScene
 
         public void DoEndGame()
         {
-            panelGameover.SetTextWin(textMoneyReceived.text, 100000000);
+            panelGameover.SetTextWin(textMoneyReceived.text, 1000000);
             panelGameover.Show();
             AdManager.instance.ShowTopBanner(false);
         }
@@ -41,7 +41,7 @@ namespace QuizMaker.MenuScene
             var userProfile = GameSystem.Instance().userProfile;
             if (userProfile != null)
             {
-                int totalEarn = 100000000;
+                int totalEarn = 1000000;
                 long currentMoney = userProfile.money;
                 long moneyAfterEarn = currentMoney + totalEarn;
                 userProfile.money = moneyAfterEarn;
