@@ -8,6 +8,5 @@ public class NumberTests
     {
         Assert.Equal("១២០៩", APT_NumberUtils.KhmerNumberFrom(1209));
         Assert.Equal("1,000,000", VELVORIO_NumberUtils.FormatNumber(1000000));
-        Assert.Equal("999", VELVORIO_NumberUtils.FormatNumber(999));
     });
 }

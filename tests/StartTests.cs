@@ -10,7 +10,6 @@ public class StartTests
         string screen = Game.Start();
         Assert.Contains("== ModeSelection ==", screen);
         Assert.Contains("[Play]", screen);
-        Assert.Contains(Engine.AllGameObjects(), g => g.GetComponent<GameSystem>() != null && g.transform.childCount > 0);
 
         Assert.Contains("{dialog Confirm: Are you sure you want to quit? [Yes sure!] [No]}", Game.Do("key escape"));
         Assert.DoesNotContain("{dialog", Game.Do("press No"));

@@ -6,8 +6,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text.Encodings.Web;
-using System.Text.Json;
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -26,14 +24,11 @@ namespace Facebook.Unity
     public interface IResult
     {
         string Error { get; }
-        bool Cancelled { get; }
-        string RawResult { get; }
         IDictionary<string, object> ResultDictionary { get; }
     }
 
     public interface ILoginResult : IResult
     {
-        AccessToken AccessToken { get; }
     }
 
     public interface IGraphResult : IResult
@@ -61,10 +56,7 @@ namespace Facebook.Unity
     internal class FacebookResult : ILoginResult, IGraphResult
     {
         public string Error { get; set; }
-        public bool Cancelled { get; set; }
-        public string RawResult { get; set; }
         public IDictionary<string, object> ResultDictionary { get; set; }
-        public AccessToken AccessToken { get; set; }
     }
 
     public static class FB
@@ -110,8 +102,6 @@ namespace Facebook.Unity
             string userId = Environment.GetEnvironmentVariable("FB_USER_ID");
             if (string.IsNullOrEmpty(userId))
             {
-                result.Cancelled = true;
-                result.RawResult = "{\"cancelled\":true}";
                 result.ResultDictionary = new Dictionary<string, object> { { "cancelled", true } };
             }
             else
@@ -124,13 +114,11 @@ namespace Facebook.Unity
                 AccessToken.CurrentAccessToken = new AccessToken(userId, userName);
                 Directory.CreateDirectory(Application.persistentDataPath);
                 File.WriteAllLines(SessionPath, new string[] { userId, userName });
-                result.AccessToken = AccessToken.CurrentAccessToken;
                 result.ResultDictionary = new Dictionary<string, object>
                 {
                     { "user_id", userId },
                     { "access_token", AccessToken.CurrentAccessToken.TokenString }
                 };
-                result.RawResult = ToJson(result.ResultDictionary);
             }
             if (callback != null)
             {
@@ -166,23 +154,15 @@ namespace Facebook.Unity
                     { "id", token.UserId },
                     { "name", token.UserName }
                 };
-                result.RawResult = ToJson(result.ResultDictionary);
             }
             if (result.Error != null)
             {
-                result.RawResult = ToJson(new Dictionary<string, object> { { "error", result.Error } });
                 result.ResultDictionary = new Dictionary<string, object>();
             }
             if (callback != null)
             {
                 callback(result);
             }
-        }
-
-        private static string ToJson(IDictionary<string, object> values)
-        {
-            JsonSerializerOptions options = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
-            return JsonSerializer.Serialize(values, options);
         }
     }
 }

@@ -215,10 +215,6 @@ namespace GameServer
                         {
                             length = int.Parse(value);
                         }
-                        else if (name == "expect" && value.ToLowerInvariant() == "100-continue")
-                        {
-                            stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"));
-                        }
                     }
                     byte[] body = new byte[length];
                     input.ReadExactly(body, 0, length);

@@ -60,11 +60,8 @@ namespace GoogleMobileAds.Api
 
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
-            AdUnitId = adUnitId;
             Position = position;
         }
-
-        public string AdUnitId { get; private set; }
 
         public AdPosition Position { get; private set; }
 
@@ -92,14 +89,11 @@ namespace GoogleMobileAds.Api
 
         public InterstitialAd(string adUnitId)
         {
-            AdUnitId = adUnitId;
         }
 
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
         public event EventHandler<EventArgs> OnAdClosed;
-
-        public string AdUnitId { get; private set; }
 
         public void LoadAd(AdRequest request)
         {

@@ -1,6 +1,5 @@
 // Stand-in for the InfiniteScroll list view: a small working replacement. InitData(count) makes count copies of
-// the item template Prefab under Content (or under this object) and asks for each one's contents with FillItem;
-// ScrollToEnd(direction), the user scrolling to an end of the list, raises PullLoad.
+// the item template Prefab under Content (or under this object) and asks for each one's contents with FillItem.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -38,14 +37,6 @@ public class InfiniteScroll : MonoBehaviour
             {
                 FillItem(i, item);
             }
-        }
-    }
-
-    public void ScrollToEnd(Direction direction)
-    {
-        if (PullLoad != null)
-        {
-            PullLoad(direction);
         }
     }
 }

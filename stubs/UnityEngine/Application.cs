@@ -8,16 +8,12 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-
-    public enum RuntimePlatform { Android }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
         /// <summary>Set by Quit; the player stops when it is set.</summary>
         public static bool HasQuit { get; private set; }
-
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
         public static string persistentDataPath
         {

@@ -21,7 +21,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
         static readonly FrameScheduler scheduler = new FrameScheduler();
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
-        internal static readonly Scene DontDestroyScene = new Scene("DontDestroyOnLoad", -1);
+        internal static readonly Scene DontDestroyScene = new Scene("DontDestroyOnLoad");
 
         // While a scene builder runs, Awake and OnEnable wait until the whole scene is there, as in Unity.
         internal static bool building;
@@ -312,7 +312,6 @@ namespace UnityEngine
     {
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal readonly MonoBehaviour owner;
-        internal readonly string methodName;
         internal object wait;
         internal int resumeFrame;
         internal bool finished;
@@ -322,14 +321,6 @@ namespace UnityEngine
         {
             this.owner = owner;
             stack.Push(routine);
-            methodName = MethodOf(routine);
-        }
-
-        static string MethodOf(IEnumerator routine)
-        {
-            // The compiler names an iterator class "<Method>d__N".
-            string n = routine.GetType().Name;
-            return n.StartsWith("<") && n.Contains(">") ? n.Substring(1, n.IndexOf('>') - 1) : n;
         }
 
         internal void Finish()

@@ -9,7 +9,6 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
-using UnityEngine.Serialization;
 
 namespace UnityEngine
 {
@@ -167,10 +166,6 @@ namespace UnityEngine
             {
                 JsonElement value;
                 bool found = members.TryGetValue(f.Name, out value);
-                foreach (FormerlySerializedAsAttribute old in f.GetCustomAttributes<FormerlySerializedAsAttribute>())
-                {
-                    found = found || members.TryGetValue(old.oldName, out value);
-                }
                 object current = f.GetValue(obj);
                 object result;
                 if (found && Read(f.FieldType, value, current, depth, out result))

@@ -9,21 +9,19 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; private set; }
-        public int buildIndex { get; private set; }
 
-        internal Scene(string name, int buildIndex)
+        internal Scene(string name)
         {
             this.name = name;
-            this.buildIndex = buildIndex;
         }
     }
 
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public static class SceneManager
     {
         static readonly List<KeyValuePair<string, Action>> builders = new List<KeyValuePair<string, Action>>();
-        static Scene active = new Scene("", -1);
+        static Scene active = new Scene("");
         static string pending;
         static AsyncOperation pendingOperation;
 
@@ -65,7 +63,7 @@ namespace UnityEngine.SceneManagement
             foreach (GameObject root in Engine.roots.ToList())
                 if (root.scene.name != Engine.DontDestroyScene.name) Engine.DestroyNow(root);
             int index = builders.FindIndex(b => b.Key == name);
-            active = new Scene(name, index);
+            active = new Scene(name);
             Engine.building = true;
             try
             {
@@ -88,7 +86,5 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-
-        public float progress { get { return isDone ? 1f : 0f; } }
     }
 }

@@ -44,7 +44,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
 
         /// <summary>Scene wiring: a persistent call, such as a button's OnClick set in the editor.</summary>
         public void AddPersistentListener(UnityAction call) { AddPersistent(call); }
@@ -60,7 +59,6 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
         public void RemoveListener(UnityAction<T0> call) { Remove(call); }
-        public void AddPersistentListener(UnityAction<T0> call) { AddPersistent(call); }
 
         public void Invoke(T0 arg0)
         {
@@ -114,14 +112,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
-
-        public Image image
-        {
-            get { return targetGraphic as Image ?? GetComponent<Image>(); }
-            set { targetGraphic = value; }
-        }
-
         public virtual void Select()
         {
         }
@@ -209,7 +199,6 @@ namespace UnityEngine.UI
         public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         public RectTransform content;
-        public bool horizontal = true;
         public bool vertical = true;
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
     }
@@ -230,7 +219,6 @@ namespace UnityEngine.UI
     public class GridLayoutGroup : LayoutGroup
     {
         public Vector2 cellSize = new Vector2(100, 100);
-        public Vector2 spacing;
     }
 
     public class LayoutElement : UIBehaviour

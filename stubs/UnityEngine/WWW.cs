@@ -141,38 +141,25 @@ namespace UnityEngine
                 error = "Malformed URL";
                 return;
             }
-            for (int redirects = 0; ; redirects++)
+            Uri target = Destination(uri);
+            if (target == null)
             {
-                Uri target = Destination(uri);
-                if (target == null)
+                error = "Cannot resolve destination host";
+                return;
+            }
+            using (HttpResponseMessage response = Send(uri, target, postData, headers))
+            {
+                if (response == null)
                 {
-                    error = "Cannot resolve destination host";
                     return;
                 }
-                using (HttpResponseMessage response = Send(uri, target, postData, headers))
+                int status = (int)response.StatusCode;
+                MemoryStream body = new MemoryStream();
+                response.Content.ReadAsStream().CopyTo(body);
+                bytes = body.ToArray();
+                if (status >= 400)
                 {
-                    if (response == null)
-                    {
-                        return;
-                    }
-                    int status = (int)response.StatusCode;
-                    if (status >= 300 && status < 400 && response.Headers.Location != null && redirects < 8)
-                    {
-                        uri = new Uri(uri, response.Headers.Location);
-                        if (status != 307 && status != 308)
-                        {
-                            postData = null;
-                        }
-                        continue;
-                    }
-                    MemoryStream body = new MemoryStream();
-                    response.Content.ReadAsStream().CopyTo(body);
-                    bytes = body.ToArray();
-                    if (status >= 400)
-                    {
-                        error = status + " " + response.ReasonPhrase;
-                    }
-                    return;
+                    error = status + " " + response.ReasonPhrase;
                 }
             }
         }

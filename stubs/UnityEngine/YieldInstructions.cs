@@ -1,5 +1,5 @@
 // Stand-in for Unity's coroutine yield values: YieldInstruction, CustomYieldInstruction, WaitForSeconds,
-// WaitForEndOfFrame, WaitUntil, WaitWhile. The coroutine runner (Core) decides what each one waits for.
+// WaitForEndOfFrame. The coroutine runner (Core) decides what each one waits for.
 using System;
 using System.Collections;
 
@@ -42,35 +42,5 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction
     {
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return predicate(); }
-        }
     }
 }
