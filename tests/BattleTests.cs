@@ -30,14 +30,21 @@ public class BattleTests
         Game.WaitFor("== MenuMultiplayerMode ==");
     }
 
-    // Play on General Knowledge, and bob (over HTTP) takes the game: returns bob's token and the game.
-    static (string token, JsonElement game) Match()
+    // Play on General Knowledge, and bob (over HTTP) searches too: returns bob's token.
+    static string Search()
     {
         string bob = Server.SignUp("bob");
         Game.Do("click General Knowledge");
         Game.Do("click Play");
         Game.WaitFor("Searching for an opponent");
         Assert.Equal("searching", Server.Post("find-game", "token", bob, "topic", "1").GetProperty("status").GetString());
+        return bob;
+    }
+
+    // Play on General Knowledge, and bob (over HTTP) takes the game: returns bob's token and the game.
+    static (string token, JsonElement game) Match()
+    {
+        string bob = Search();
         Game.WaitFor("== InGameMultiplayerMode_en ==");
         JsonElement found = Server.Post("find-game", "token", bob, "topic", "1");
         Assert.Equal("ready", found.GetProperty("status").GetString());
@@ -178,6 +185,9 @@ public class BattleTests
         Assert.Contains("Coins: 140", Game.WaitFor("== MenuMultiplayerMode ==", 60));
         Game.Do("click Histories");
         Assert.Contains("bob", Game.Do("wait 2"));
+        Game.Do("click CloseHistories");
+        Game.Do("click AllHistories");
+        Assert.DoesNotContain("Score: 0:", Game.Do("wait 2"));
     });
 
     [Fact]
@@ -191,6 +201,77 @@ public class BattleTests
         Game.WaitFor("[OK]");
         Game.Do("click OK");
         Assert.Contains("Coins: 60", Game.WaitFor("== MenuMultiplayerMode ==", 60));
+    });
+
+    // The quiz server stand-in of the test, to take it away and bring it back on its port.
+    static GameServer.QuizServer Quiz => (GameServer.QuizServer)System.AppDomain.CurrentDomain.GetData("quiz-server");
+
+    [Fact]
+    public void RequestsThatFailEndTheWaitOfHistoriesAndSignIn() => Fresh.Run(static () =>
+    {
+        Server.Start();
+        ToMenu();
+        Quiz.Stop();
+        Game.Do("click Histories");
+        Assert.DoesNotContain("Loading...", Game.Do("wait 2"));
+        Game.Do("click CloseHistories");
+        Game.Do("click AllHistories");
+        Assert.DoesNotContain("{dialog", Game.Do("wait 2"));
+        Game.Do("click CloseAllHistories");
+        Game.Do("click Settings");
+        Game.Do("click SignOut");
+        Game.WaitFor("== Auth ==");
+        Game.Do("type Username ann");
+        Game.Do("type Password pw");
+        Game.Do("click SignIn");
+        Game.WaitFor("Error: Wrong username or password", 5);
+    });
+
+    [Fact]
+    public void AnAnswerAndASkipThatFailAreSentAgain() => Fresh.Run(static () =>
+    {
+        Server.Start();
+        ToMenu();
+        var (bob, game) = Match();
+        Answers(bob, game, false);
+        JsonElement[] questions = game.GetProperty("questions").EnumerateArray().ToArray();
+        Game.WaitFor("[Answer1]");
+        Quiz.Stop();
+        Game.Do("click " + Game.Answers(true, Server.DataFile)[0]);
+        Game.Do("wait 1");
+        Quiz.Start(Server.Port);
+        Game.WaitFor("Question: " + questions[1].GetProperty("body").GetString());
+        Quiz.Stop();
+        Game.Do("wait 25");
+        Quiz.Start(Server.Port);
+        Game.WaitFor("Question: " + questions[2].GetProperty("body").GetString());
+    });
+
+    [Fact]
+    public void StopAfterTheOpponentIsFoundStaysOnTheMenu() => Fresh.Run(static () =>
+    {
+        Server.Start();
+        ToMenu();
+        Search();
+        Game.WaitFor("Name: bob", 5);
+        Game.Do("click Stop");
+        Assert.Contains("== MenuMultiplayerMode ==", Game.Do("wait 3"));
+    });
+
+    [Fact]
+    public void AnOpponentNeverReadyLeavesTheGameForGood() => Fresh.Run(static () =>
+    {
+        Server.Start();
+        ToMenu();
+        string bob = Search();
+        Game.WaitFor("== InGameMultiplayerMode_en ==");
+        string id = Server.Post("find-game", "token", bob, "topic", "1").GetProperty("game").GetProperty("id").GetString();
+        Game.WaitFor("== MenuMultiplayerMode ==", 40);
+        Quiz.ConnectionTimeout = System.TimeSpan.FromSeconds(0.5);
+        System.Threading.Thread.Sleep(1000);
+        Game.Do("wait 1");
+        JsonElement info = Server.Post("connection-update", "token", bob, "game_id", id, "question_id", "0").GetProperty("info");
+        Assert.Equal("false", info.GetProperty("opponentConnectedString").GetString());
     });
 
     [Fact]

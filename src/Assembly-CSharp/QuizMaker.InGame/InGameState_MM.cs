@@ -68,7 +68,7 @@ namespace QuizMaker.InGame
                 if (!string.IsNullOrEmpty(q.imageUrl))
                 {
 
-                    WWW www = new WWW(q.imageUrl);
+                    using WWW www = new WWW(q.imageUrl);
                     yield return www;
 
                     if (string.IsNullOrEmpty(www.error) && www.texture != null)
@@ -83,7 +83,7 @@ namespace QuizMaker.InGame
                     if (!string.IsNullOrEmpty(a.imageUrl))
                     {
 
-                        WWW www = new WWW(a.imageUrl);
+                        using WWW www = new WWW(a.imageUrl);
                         yield return www;
 
                         if (string.IsNullOrEmpty(www.error) && www.texture != null)
@@ -106,6 +106,8 @@ namespace QuizMaker.InGame
 
         void onWaitForAnotherPlayer(bool ready)
         {
+            if (gameEnded)
+                return;
             if (ready)
             {
                 initialize();
@@ -169,7 +171,7 @@ namespace QuizMaker.InGame
                     }
                 });
             }
-            else
+            else if (!singleton.gameEnded)
             {
                 bool isTimerOver = ProfileManager.gameManager.isTimerOver;
                 ExecWithDelay.Exec(0.25f,()=>{

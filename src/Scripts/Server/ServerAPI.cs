@@ -40,7 +40,7 @@ public class ServerAPI : MonoBehaviour, IServerAPI {
 
 	private void parseResponse<T> (bool success, string json, Callback<T> callback) where T : Response {
 		if (!success)
-			return;
+			json = string.Empty;
 		T parsedResponse = null;
 		if (json.Length > 0) {
 			try {
@@ -56,6 +56,8 @@ public class ServerAPI : MonoBehaviour, IServerAPI {
 
 			} catch(Exception e) {
 				Debug.LogError(e.Message);
+				if (parsedResponse != null)
+					return;
 			}
 		}
 		if (callback != null) {

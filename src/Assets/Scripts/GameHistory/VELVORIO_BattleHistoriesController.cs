@@ -147,6 +147,12 @@ public class VELVORIO_BattleHistoriesController : Popup
                     trobber.TurnOff();
             }
         }
+        else
+        {
+            textListStatus.gameObject.SetActive(true);
+            if (trobber != null)
+                trobber.TurnOff();
+        }
     }
 
     private void InitViewWithItem(VELVORIO_GameHistoryItem historyUI, GameHistory history)
@@ -184,12 +190,12 @@ public class VELVORIO_BattleHistoriesController : Popup
             
             ServerAPI.getUserInfoData(history.player2.id, delegate(bool _success, UserInfoResponse _res)
             {
-                UserProfile targetUser = _res.profile;
+                UserProfile targetUser = _success ? _res.profile : new UserProfile();
                 if (gameObject.activeSelf)
                 {
                     StartCoroutine(loadOpponentAvatar(targetUser, _profile =>
                     {
-                        historyItem.player2.initializeWithCustom(_res.profile);
+                        historyItem.player2.initializeWithCustom(targetUser);
                         ++profileLoadedCounter;
                         if (profileLoadedCounter >= totalHistories)
                         {
@@ -230,12 +236,12 @@ public class VELVORIO_BattleHistoriesController : Popup
 
             ServerAPI.getUserInfoData(history.player1.id, delegate(bool _success, UserInfoResponse _res)
             {
-                UserProfile targetUser = _res.profile;
+                UserProfile targetUser = _success ? _res.profile : new UserProfile();
                 if (gameObject.activeSelf)
                 {
                     StartCoroutine(loadOpponentAvatar(targetUser, _profile =>
                     {
-                        historyItem.player2.initializeWithCustom(_res.profile);
+                        historyItem.player2.initializeWithCustom(targetUser);
                         ++profileLoadedCounter;
                         if (profileLoadedCounter >= totalHistories)
                         {
@@ -260,7 +266,7 @@ public class VELVORIO_BattleHistoriesController : Popup
             Texture2D textFb2 = LoadImage(pathProfile);
             if (textFb2 == null)
             {
-                WWW www = new WWW(url);
+                using WWW www = new WWW(url);
                 yield return www;
                 if (string.IsNullOrEmpty(www.error) && www.texture != null)
                 {

@@ -12,6 +12,7 @@ public class Controller : Popup
 {
     public InfiniteScroll scroll;
     List<GameHistory> historyList;
+    Dictionary<VELVORIO_GameHistoryItem, GameHistory> rowHistories = new Dictionary<VELVORIO_GameHistoryItem, GameHistory>();
 
     void Start()
     {
@@ -54,9 +55,12 @@ public class Controller : Popup
     
     private void onLoadData(bool success, GameHistoriesResponse res)
     {
-        foreach (var history in res.games)
+        if (success)
         {
-            historyList.Add(history);
+            foreach (var history in res.games)
+            {
+                historyList.Add(history);
+            }
         }
         
         scroll.InitData(historyList.Count);
@@ -69,6 +73,7 @@ public class Controller : Popup
         Topic topic = DataManager.Data.topics.Where(t => t.id == history.topic.id).First();
         
         VELVORIO_GameHistoryItem historyItem = historyUI;
+        rowHistories[historyItem] = history;
         historyItem.textMatchResultCounter.text = history.player1.score + ":" + history.player2.score;
         historyItem.player1.initializeWithCustom(ProfileManager.Profile);
         if (ProfileManager.Profile.id == history.player1.id)
@@ -93,10 +98,11 @@ public class Controller : Popup
             }
             ServerAPI.getUserInfoData(history.player2.id, delegate(bool _success, UserInfoResponse _res)
             {
-                UserProfile targetUser = _res.profile;
+                UserProfile targetUser = _success ? _res.profile : new UserProfile();
                 StartCoroutine(loadOpponentAvatar(targetUser, _profile =>
                 {
-                    historyItem.player2.initializeWithCustom(_res.profile);
+                    if (rowHistories[historyItem] == history)
+                        historyItem.player2.initializeWithCustom(targetUser);
                 }));
             });
         }
@@ -122,13 +128,15 @@ public class Controller : Popup
                 historyItem.imageCrown1.gameObject.SetActive(false);
                 historyItem.imageCrown2.gameObject.SetActive(false);
             }
+            historyItem.textMatchResultCounter.text = history.player2.score + ":" + history.player1.score;
 
             ServerAPI.getUserInfoData(history.player1.id, delegate(bool _success, UserInfoResponse _res)
             {
-                UserProfile targetUser = _res.profile;
+                UserProfile targetUser = _success ? _res.profile : new UserProfile();
                 StartCoroutine(loadOpponentAvatar(targetUser, _profile =>
                 {
-                    historyItem.player2.initializeWithCustom(_res.profile);
+                    if (rowHistories[historyItem] == history)
+                        historyItem.player2.initializeWithCustom(targetUser);
                 }));
             });
         }
@@ -144,7 +152,7 @@ public class Controller : Popup
         {
             string url = string.Format("https://graph.facebook.com/{0}/picture?width=150&height=150", profile.fbID);
  
-            WWW www = new WWW(url);
+            using WWW www = new WWW(url);
             yield return www;
             if (string.IsNullOrEmpty(www.error) && www.texture != null)
             {

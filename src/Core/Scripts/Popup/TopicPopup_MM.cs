@@ -50,7 +50,7 @@ namespace QuizMaker.MenuScene
 
         private void onGetQuestionsCount(bool success, GetQuestionsCountByTopicResponse res)
         {
-            if (current != null && current.id == res.topicID)
+            if (success && current != null && current.id == res.topicID)
             {
                 questionsCount.text = res.questionsNumber.ToString();
             }
@@ -58,7 +58,7 @@ namespace QuizMaker.MenuScene
 
         private void onGetPlaceInTopic(bool success, GetPlaceInTopicResponse res)
         {
-            if (current != null && current.id == res.topicID)
+            if (success && current != null && current.id == res.topicID)
             {
                 yourPlace.text = res.place;
             }
@@ -119,7 +119,7 @@ namespace QuizMaker.MenuScene
                 trobber.TurnOff();
             }
 
-            if (current != null && current.id == res.topic)
+            if (success && current != null && current.id == res.topic)
             {
                 emptyLeaderboardMessage.SetActive(res.leaderboard.Length == 0);
                 emptyLeaderboardMessage.GetComponent<Text>().text = "Gt;Tan;manGñkyk)ancMNat;fñak;eT";

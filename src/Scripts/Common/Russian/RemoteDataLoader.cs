@@ -27,10 +27,11 @@ namespace QuizMaker {
 
         IEnumerator loadTopicsImages (GeneralData data) {
             foreach(Topic t in data.topics) {
-                WWW www = new WWW(t.imageUrl);
+                using WWW www = new WWW(t.imageUrl);
                 yield return www;
-                if (string.IsNullOrEmpty(www.error) && null != www.texture) {
-                    t.Sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+                Texture2D texture = string.IsNullOrEmpty(www.error) ? www.texture : null;
+                if (null != texture) {
+                    t.Sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                 }
             }
             generalDataIsReady(data);

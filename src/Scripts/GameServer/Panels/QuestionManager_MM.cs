@@ -54,7 +54,7 @@ namespace QuizMaker.InGame {
         public void OnLoseConnection(bool status){
             if(status==false){
                 SoundManager.StopPlayingSong();
-                InGameState_MM.OnGameConnectionUpdate -= OnLoseConnection;
+                InGameState_MM.OnLoseConnection -= OnLoseConnection;
                 StopAllCoroutines();  
                 timeProgress.stop();
                 panelLoseConnection.SetActive(true);
@@ -93,6 +93,7 @@ namespace QuizMaker.InGame {
                 InGameState_MM.WaitTheSecondPlayerAnswer("ok");
             }
             else {
+                isAnswered = false;
                 onAnswer(lastAnswer);
             }
         }
@@ -190,6 +191,7 @@ namespace QuizMaker.InGame {
                 InGameState_MM.WaitTheSecondPlayerAnswer("over");
             }
             else {
+                isAnswered = false;
                 skipQuestion();
             }
         }

@@ -14,6 +14,7 @@ public class VELVORIO_OpponentAnswerAlert : MonoBehaviour {
     public void ShowAnswerAlert()
     {
         myAnimation.Play("AnswerAlert");
+        StopAllCoroutines();
         StartCoroutine(AutoHide());
     }
 

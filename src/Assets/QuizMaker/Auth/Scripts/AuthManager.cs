@@ -105,9 +105,6 @@ namespace QuizMaker.Auth
                     if (!string.IsNullOrEmpty(graphResult.Error)) {
                         Debug.Log("could not get email address");
                         onFacebookGetInfo(false, null, null, null);
-                        if(onAuthFailed != null) {
-                            onAuthFailed();
-                        }
                         return;
                     }
 
@@ -136,9 +133,6 @@ namespace QuizMaker.Auth
             } else {
                 Debug.Log("User cancelled login");
                 onFacebookGetInfo(false, null, null, null);
-                if(onAuthFailed != null) {
-                    onAuthFailed();
-                }
             }
         }
 
@@ -164,7 +158,7 @@ namespace QuizMaker.Auth
 
             if(!string.IsNullOrEmpty(profile.fbID)) {
                 string url = string.Format("https://graph.facebook.com/{0}/picture?width=150&height=150", profile.fbID);
-                WWW www = new WWW(url);
+                using WWW www = new WWW(url);
                 yield return www;
 
                 if(string.IsNullOrEmpty(www.error) && www.texture != null) {
@@ -186,7 +180,7 @@ namespace QuizMaker.Auth
 
             if(!string.IsNullOrEmpty(profile.fbID)) {
                 string url = string.Format("https://graph.facebook.com/{0}/picture?width=150&height=150", profile.fbID);
-                WWW www = new WWW(url);
+                using WWW www = new WWW(url);
                 yield return www;
 
                 if(string.IsNullOrEmpty(www.error) && www.texture != null) {

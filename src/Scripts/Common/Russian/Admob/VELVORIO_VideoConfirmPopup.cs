@@ -30,6 +30,12 @@ namespace QuizMaker.MenuScene
             else if (Advertisement.IsReady())
             {
                 ShowOptions options = new ShowOptions();
+                options.resultCallback = result => {
+                    if (result == ShowResult.Finished) {
+                        Server.ServerAPI.updatePlayerCoins(UpdateCoinsCallBack);
+                        HidePopup();
+                    }
+                };
                 Advertisement.Show(options);
             }
             else

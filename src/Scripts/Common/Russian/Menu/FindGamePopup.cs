@@ -58,6 +58,8 @@ namespace QuizMaker.MenuScene {
 
                     SetOpponentProfile(response.game.opponent);
                     ExecWithDelay.Exec(2.0f, () => {
+                        if (!isActive)
+                            return;
                         AdManager.instance.HideTopBanner();
                         ignoreStop = true;
                         if(current.language == "en"){

@@ -247,7 +247,7 @@ namespace QuizMaker
 
             private void onLoad(bool success, WaitBothPlayersResponse res)
             {
-                callback(success, res.info);
+                callback(success, res != null ? res.info : null);
             }
 
             private Action<bool, GameInfoUpdate> callback;
@@ -263,7 +263,7 @@ namespace QuizMaker
 
             private void onLoad(bool success, GameConnectionResponse res)
             {
-                callback(success, res.info);
+                callback(success, res != null ? res.info : null);
             }
 
             private Action<bool, GameConnectionUpdate> callback;
