@@ -109,7 +109,7 @@ public class DeviceTests
         Game.Do("click MoreGames");
         Assert.Contains("[2]", Game.Do("wait 1"));
         Assert.Contains("{open market://details?id=com.example.mathbattle}", Game.Do("click 2"));
-        Assert.True(File.Exists(Fresh.Persistent + "http:__moregames.example_moregames_banner2.png"));
+        Assert.True(File.Exists(Path.Combine(Fresh.Persistent, "http:__moregames.example_moregames_banner2.png")));
     });
 
     [Fact]

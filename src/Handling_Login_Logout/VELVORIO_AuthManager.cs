@@ -229,10 +229,12 @@ namespace QuizMaker.Auth
 				if (string.IsNullOrEmpty(www.error) && www.texture != null)
 				{
 					profile.avatar = Sprite.Create(www.texture, new Rect(0f, 0f, (float)www.texture.width, (float)www.texture.height), new Vector2(0.5f, 0.5f));
+					www.Dispose();
 					this.saveAvatarToLocal(profile.avatar, profile);
 					callback(profile);
 					yield break;
 				}
+				www.Dispose();
 			}
 			this.loadAvatarFromLocal(profile);
 			callback(profile);

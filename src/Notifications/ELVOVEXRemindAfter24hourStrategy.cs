@@ -12,7 +12,7 @@ public class ELVOVEXRemindAfter24hourReminderStrategy : SMPISchedulingStrategy
 
     public void StartOrResume()
     {
-        DateTime current_date_time = DateTime.Now;
+        DateTime current_date_time = DateTime.Now.AddHours(24);
         ELVOVEXNotificationUtils scheduler = new ELVOVEXNotificationUtils();
         scheduler.getAwareStrategy.ScheduleNotificationAtTime(current_date_time,"ជំរាបសួរ" ,"Test fenvivan notification");
     }

@@ -39,7 +39,7 @@ public class ELVOVEXRemindOneTimeInTheDayStrategy : SMPISchedulingStrategy
         {
             hours = 18;
         }
-        else if (stopHours >= 18 && stopHours < 20)
+        else if (stopHours >= 17 && stopHours < 20)
         {
             hours = 20;
         }

@@ -11,7 +11,7 @@ public class APT_NumberUtils
         for (int i = 0; i < strInt.Length; i++)
         {
             string str_t = strInt.Substring(i, 1);
-            string t = string.Empty;
+            string t = str_t;
             if (str_t == "0")
             {
                 t = "០";
@@ -66,7 +66,7 @@ public class APT_NumberUtils
         for (int i = 0; i < strInt.Length; i++)
         {
             string str_t = strInt.Substring(i, 1);
-            string t = string.Empty;
+            string t = str_t;
             if (str_t == "0")
             {
                 t = "០";

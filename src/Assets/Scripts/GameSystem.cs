@@ -229,6 +229,7 @@ public class GameSystem : MonoBehaviour
 				Debug.Log("ERROR: " + www.error);
 				if (callBack != null) callBack(false);
 			}
+			www.Dispose();
 		}
 
 		

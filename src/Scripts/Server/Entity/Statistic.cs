@@ -20,6 +20,7 @@ namespace QuizMaker {
                 if (val != null) {
                     this.totalGames = val["totalGames"].AsInt;
                     this.correctAnswers = val["correctAnswers"].AsInt;
+                    this.incorrectAnswers = val["incorrectAnswers"].AsInt;
                     this.totalQuestions = val["totalQuestions"].AsInt;
                     this.totalMillionaires = val["totalMillionaires"].AsInt;
                     this.bestGame = long.Parse((string)val["bestGame"]);
@@ -31,6 +32,7 @@ namespace QuizMaker {
             JSONNode jsonNode = new JSONObject();
             jsonNode["totalGames"] = totalGames;
             jsonNode["correctAnswers"] = correctAnswers;
+            jsonNode["incorrectAnswers"] = incorrectAnswers;
             jsonNode["totalQuestions"] = totalQuestions;
             jsonNode["totalMillionaires"] = totalMillionaires;
             jsonNode["bestGame"] = bestGame + "";

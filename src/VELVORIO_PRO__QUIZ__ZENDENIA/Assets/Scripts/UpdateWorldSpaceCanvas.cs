@@ -22,6 +22,11 @@ namespace QuizMaker
 			updateCanvasSize();
 		}
 
+		void Update()
+		{
+			updateCanvasSize();
+		}
+
 		/// <summary>
 		/// Update the width of the canvas(Rect transform) according to the screen height
 		/// </summary>

@@ -126,7 +126,7 @@ namespace QuizMaker
         void SaveAvatarToLocal(Sprite avatar, string path)
         {
             byte[] bytes = avatar.texture.EncodeToPNG();
-            File.WriteAllBytes(Application.persistentDataPath + path.Replace("/", "_"), bytes);
+            File.WriteAllBytes(Path.Combine(Application.persistentDataPath, path.Replace("/", "_")), bytes);
         }
 
         public void CleanOldItem()
@@ -154,7 +154,7 @@ namespace QuizMaker
         public IEnumerator LoadImage(string url, Image image)
         {
             Debug.Log("Load avatar.......");
-            if (!File.Exists(Application.persistentDataPath + url.Replace("/", "_")))
+            if (!File.Exists(Path.Combine(Application.persistentDataPath, url.Replace("/", "_"))))
             {
                 if (!string.IsNullOrEmpty(url))
                 {
@@ -178,9 +178,9 @@ namespace QuizMaker
 
         void LoadAvatarFromLocal(Image image, string path)
         {
-            if (File.Exists(Application.persistentDataPath + path.Replace("/", "_")))
+            if (File.Exists(Path.Combine(Application.persistentDataPath, path.Replace("/", "_"))))
             {
-                byte[] bytes = File.ReadAllBytes(Application.persistentDataPath + path.Replace("/", "_"));
+                byte[] bytes = File.ReadAllBytes(Path.Combine(Application.persistentDataPath, path.Replace("/", "_")));
                 Texture2D texture = new Texture2D(1, 1);
                 texture.LoadImage(bytes);
                 if (texture != null && texture.width > 0 && texture.height > 0)
