@@ -126,7 +126,7 @@ namespace QuizMaker
 		{
 			this.LogTest(16);
 			UserProfile userProfile;
-			if (profile.statistic.totalGames >= GameSystem.Instance().userProfile.statistic.totalGames)
+			if (GameSystem.Instance().userProfile == null || profile.statistic.totalGames >= GameSystem.Instance().userProfile.statistic.totalGames)
 			{
 				this.LogTest(17);
 				userProfile = profile;

@@ -23,7 +23,7 @@ public class CloudTests
         JsonObject db = (JsonObject)JsonNode.Parse(File.ReadAllText(Database));
         db["Users"][id] = new JsonObject
         {
-            ["displayname"] = name, ["fbID"] = id, ["id"] = id, ["level"] = 1, ["money"] = money,
+            ["displayname"] = name, ["fbID"] = id, ["id"] = id, ["level"] = correctAnswers / 10 + 1, ["money"] = money,
             ["statistic"] = new JsonObject
             {
                 ["bestGame"] = money, ["correctAnswers"] = correctAnswers, ["incorrectAnswers"] = 0,
@@ -90,10 +90,18 @@ public class CloudTests
         Game.Start();
         Game.Do("click ConnectFacebook");
         for (int i = 0; i < 50; i++) AddPlayer("p" + i, "Player " + i, 1000 + i, 0, 0);
+        AddPlayer("4004", "Dee", 1, 200, 3);
         Game.Do("click Ranking");
         Game.Do("wait 3");
         Assert.Equal(50, Ranked().Length);
+        Assert.DoesNotContain("Dee", Ranked());
         Assert.Contains("Name: You > #51", Player.Screen());
+        Game.Do("click TopLevel");
+        Game.Do("wait 3");
+        Assert.Equal("Dee", Ranked()[0]);
+        Game.Do("click TopWin");
+        Game.Do("wait 3");
+        Assert.Equal("Dee", Ranked()[0]);
     });
 
     [Fact]
@@ -139,6 +147,17 @@ public class CloudTests
         db["Users"][id]["statistic"]["totalGames"] = totalGames;
         File.WriteAllText(Database, db.ToJsonString());
     }
+
+    [Fact]
+    public void AFailedReadOfTheCloudProfileEndsTheConnecting() => Fresh.Run(static () =>
+    {
+        File.WriteAllText(Database, "{");
+        SignInAs("1001", "Ann Lee");
+        Game.Start();
+        Game.Do("click ConnectFacebook");
+        string screen = Game.Do("wait 1");
+        Assert.DoesNotContain("Connecting...", screen);
+    });
 
     [Fact]
     public void CancelledLoginAndSignedOutGamesWriteNothing() => Fresh.Run(static () =>

@@ -18,6 +18,19 @@ public class SinglePlayerTests
     });
 
     [Fact]
+    public void TheTopicsImageIsLoadedWithTheData() => Fresh.Run(static () =>
+    {
+        string data = Path.Combine(Fresh.Assets, "StreamingAssets", "localData");
+        Directory.CreateDirectory(Path.Combine(data, "images"));
+        File.Copy(Path.Combine(Fresh.Assets, "Resources", "Sprites", "DefaultAvatar.png"), Path.Combine(data, "images", "topic.png"));
+        string general = Path.Combine(data, "generalData.json");
+        File.WriteAllText(general, File.ReadAllText(general).Replace("\"imageUrl\": \"\"", "\"imageUrl\": \"topic.png\""));
+        Game.Start();
+        Game.PlayToFirstQuestion();
+        Assert.NotNull(QuizMaker.DataManager.Data.topics[0].Sprite);
+    });
+
+    [Fact]
     public void WrongAnswerFailsWithNothing() => Fresh.Run(static () =>
     {
         Game.Start();

@@ -164,7 +164,7 @@ namespace QuizMaker.InGame
             while (cnvGroup.alpha>0)
             {
                 yield return null;
-                transform.localScale -= new Vector3(0.1f,0.1f,0.1f);
+                transform.localScale -= new Vector3(0.075f,0.075f,0.075f);
                 cnvGroup.alpha -= 0.075f;
             }
         }

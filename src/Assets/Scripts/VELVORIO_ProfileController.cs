@@ -37,8 +37,8 @@ namespace QuizMaker
 			if(AdManager.instance == null){
 				Debug.Log("Null !");
 			}
-
-			AdManager.instance.ShowBottomBanner(true);
+			else
+				AdManager.instance.ShowBottomBanner(true);
 
 		}
 		public void ShowWithCustom(UserProfile profile)
@@ -46,7 +46,8 @@ namespace QuizMaker
 			userPanelController.initialize(profile);
 			statisticController.initialize(profile);
 			base.Show();
-			AdManager.instance.ShowBottomBanner(true);
+			if(AdManager.instance != null)
+				AdManager.instance.ShowBottomBanner(true);
 
 		}
 
@@ -54,7 +55,8 @@ namespace QuizMaker
 		{
 			base.Hide();
 
-			AdManager.instance.ShowBottomBanner(false);
+			if(AdManager.instance != null)
+				AdManager.instance.ShowBottomBanner(false);
 
 		}
 	}

@@ -8,6 +8,7 @@ namespace QuizMaker
 	public class Panel : MonoBehaviour
 	{
 		private CanvasGroup canvasGroup;
+		private Coroutine fade;
 
 		protected virtual void Awake()
 		{
@@ -28,7 +29,11 @@ namespace QuizMaker
 		{
 			if (gameObject.activeInHierarchy)
 			{
-				StartCoroutine(fadeCoroutine(0));
+				if (fade != null)
+				{
+					StopCoroutine(fade);
+				}
+				fade = StartCoroutine(fadeCoroutine(0));
 			}
 		}
 
@@ -41,7 +46,11 @@ namespace QuizMaker
 		public virtual void Show()
 		{
 			gameObject.SetActive(true);
-			StartCoroutine(fadeCoroutine(1));
+			if (fade != null)
+			{
+				StopCoroutine(fade);
+			}
+			fade = StartCoroutine(fadeCoroutine(1));
 		}
 
 		public virtual void InstaShow()

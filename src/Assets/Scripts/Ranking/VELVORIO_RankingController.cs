@@ -73,12 +73,31 @@ namespace QuizMaker.InGame
                     UnityMainThreadDispatcher.Instance().Enqueue(() =>
                     {
                         rankTopMoneyController.responseList = res;
-                        rankTopLevelController.responseList = res;
-                        rankTopWinController.responseList = res;
-                        ShowRankPanelWithType();
+                        if (selectedRankType == RankType.TopMoney)
+                            ShowRankPanelWithType();
                     });
 
                 });
+                VELVORIO_FirebaseAPI.getUsersTopMoney(50, (success, res) =>
+                {
+                    UnityMainThreadDispatcher.Instance().Enqueue(() =>
+                    {
+                        rankTopLevelController.responseList = res;
+                        if (selectedRankType == RankType.TopLevel)
+                            ShowRankPanelWithType();
+                    });
+
+                }, "level");
+                VELVORIO_FirebaseAPI.getUsersTopMoney(50, (success, res) =>
+                {
+                    UnityMainThreadDispatcher.Instance().Enqueue(() =>
+                    {
+                        rankTopWinController.responseList = res;
+                        if (selectedRankType == RankType.TopWin)
+                            ShowRankPanelWithType();
+                    });
+
+                }, "statistic/totalMillionaires");
             }
         }
 

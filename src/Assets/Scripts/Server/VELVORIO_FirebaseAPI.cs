@@ -73,17 +73,17 @@ namespace QuizMaker.Server
         }
 
         #region User List by Mony
-        public static void getUsersTopMoney(int limit, Callback<UserListResponse> callback)
+        public static void getUsersTopMoney(int limit, Callback<UserListResponse> callback, string orderBy = "money")
         {
             if (singleton != null)
             {
-                singleton._getUsersTopMoney(limit, callback);
+                singleton._getUsersTopMoney(limit, callback, orderBy);
             }
         }
 
-        public void _getUsersTopMoney(int limit, Callback<UserListResponse> callback)
+        public void _getUsersTopMoney(int limit, Callback<UserListResponse> callback, string orderBy)
         {
-            FirebaseDatabase.DefaultInstance.GetReference("Users").OrderByChild("money").LimitToLast(limit).GetValueAsync().ContinueWith(task =>
+            FirebaseDatabase.DefaultInstance.GetReference("Users").OrderByChild(orderBy).LimitToLast(limit).GetValueAsync().ContinueWith(task =>
             {
                 if (task.IsFaulted)
                 {
@@ -149,7 +149,7 @@ namespace QuizMaker.Server
                     Debug.Log("SignInWithCredentialAsync was canceled.");
                     response.error = new Error();
                     response.error.message = "SignInWithCredentialAsync was canceled.";
-                    if (callback != null) callback(false, null);
+                    if (callback != null) callback(false, response);
                     return;
                 }
                 if (task.IsFaulted)
@@ -157,7 +157,7 @@ namespace QuizMaker.Server
                     Debug.Log("SignInWithCredentialAsync encountered an error: " + (task.Exception).ToString());
                     response.error = new Error();
                     response.error.message = "SignInWithCredentialAsync encountered an error: " + (task.Exception).ToString();
-                    if (callback != null) callback(false, null);
+                    if (callback != null) callback(false, response);
                     return;
                 }
 
@@ -174,6 +174,13 @@ namespace QuizMaker.Server
                 DatabaseReference userList = FirebaseDatabase.DefaultInstance.GetReference("Users");
                 userList.Child(newUser.UserId).GetValueAsync().ContinueWith(x =>
                 {
+                    if (x.IsFaulted)
+                    {
+                        response.error = new Error();
+                        response.error.message = "GetValueAsync encountered an error: " + (x.Exception).ToString();
+                        if (callback != null) callback(false, response);
+                        return;
+                    }
                     if (x.Result == null)
                     {
                         Debug.Log("null!");

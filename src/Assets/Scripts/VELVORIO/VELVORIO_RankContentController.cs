@@ -208,6 +208,7 @@ namespace QuizMaker
             }
             defaultItem.GetComponent<UserPanelController>().isDefault = false;
             responseList = null;
+            playerItem.button.onClick.RemoveAllListeners();
             playerItem.gameObject.SetActive(false);
         }
     }

@@ -228,25 +228,19 @@ namespace QuizMaker.Sound
 
 		public static void StopChallengeMusic ()
 		{
-			if (IsEnabled)
-			{
-				if(singleton.musicChallengeSource.isPlaying)
-					singleton.musicChallengeSource.Stop ();
-			}
+			if(singleton.musicChallengeSource.isPlaying)
+				singleton.musicChallengeSource.Stop ();
 		}
 		
 		public static void PauseChallengeMusic()
 		{
-			if (IsEnabled)
-			{
-				if(singleton.musicChallengeSource.isPlaying)
-					singleton.musicChallengeSource.Pause ();
-			}
+			if(singleton.musicChallengeSource.isPlaying)
+				singleton.musicChallengeSource.Pause ();
 		}
 
 		public static void RefreshSound()
 		{
-			if (IsEnabled && !IsMusicPlaying())
+			if (IsEnabled)
 			{
 				PlayMusic();
 			}

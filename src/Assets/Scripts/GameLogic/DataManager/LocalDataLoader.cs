@@ -27,6 +27,7 @@ namespace QuizMaker
                     WWW www = new WWW(this.imagePath);
                     yield return www;
                     this.texture = www.texture;
+                    www.Dispose();
                 }
                 else if (File.Exists(this.imagePath))
                 {
@@ -57,6 +58,7 @@ namespace QuizMaker
                     WWW www = new WWW(this.filePath);
                     yield return www;
                     this.json = www.text;
+                    www.Dispose();
                 }
                 else if (File.Exists(this.filePath))
                 {
@@ -84,10 +86,7 @@ namespace QuizMaker
             yield return generalDataLoader.load();
             GeneralData generalData = JsonUtility.FromJson<GeneralData>(generalDataLoader.json);
 
-            if (onGeneralDataLoaded != null)
-            {
-                onGeneralDataLoaded(generalData);
-            }
+            yield return this.loadTopicsImages(generalData);
 
 
             var questionsLoader = new FileLoader("questionsData.json");
