@@ -62,6 +62,24 @@ public class AdminTests
     });
 
     [Fact]
+    public void ALocalEditCanGiveAQuestionMoreAnswers() => Fresh.Run(static () =>
+    {
+        string file = Path.Combine(Fresh.Assets, "StreamingAssets", "localData", "questionsData.json");
+        File.WriteAllText(file, Local("questionsData.json").Replace(", {\"id\": 3, \"body\": \"Saturn\", \"imageUrl\": \"\"}", ""));
+        Game.Start("Admin");
+        Game.Do("click LocalMode");
+        Game.Do("click Questions");
+        Game.Do("click Edit 1");
+        Game.Do("type Answer4 Saturn");
+        Game.Do("type CorrectAnswer 2");
+        Game.Do("click Save");
+        var answers = System.Text.Json.JsonDocument.Parse(Local("questionsData.json")).RootElement.GetProperty("questions")[0].GetProperty("answers");
+        Assert.Equal("Saturn", answers[3].GetProperty("body").GetString());
+        string log = Path.Combine(Fresh.Persistent, "Player.log");
+        Assert.False(File.Exists(log) && File.ReadAllText(log).Contains("Exception"));
+    });
+
+    [Fact]
     public void ServerEditsReachTheServer() => Fresh.Run(static () =>
     {
         Server.Start();
@@ -100,6 +118,8 @@ public class AdminTests
         Game.Do("type RequiredTopics 3");
         Game.Do("click Save");
         Assert.Equal(3, Server.Post("get-app-settings").GetProperty("settings").GetProperty("requiredNumberOfTopics").GetInt32());
+        Game.Do("type RequiredTopics three");
+        Assert.DoesNotContain("Loading...", Game.Do("click Save"));
     });
 
     [Fact]

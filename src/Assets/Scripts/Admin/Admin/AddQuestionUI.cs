@@ -37,8 +37,8 @@ namespace QuizMaker.Administrator
                 imageUrlField.text = question.imageUrl;
                 for (int i = 0; i < answersTextsFields.Length; i++)
                 {
-                    answersTextsFields[i].text = question.answers[i].GetBody();
-                    answersImagesFields[i].text = question.answers[i].imageUrl;
+                    answersTextsFields[i].text = i < question.answers.Length ? question.answers[i].GetBody() : string.Empty;
+                    answersImagesFields[i].text = i < question.answers.Length ? question.answers[i].imageUrl : string.Empty;
                 }
                 // the correct answer is shown as its number, 1 to 4
                 correctAnswerField.text = (question.correctAnswer + 1).ToString();

@@ -82,6 +82,7 @@ namespace QuizMaker.Administrator
                 Debug.Log(string.Format("[API-CALL] [{0}] [{1}] [{2}]", action, www.text, www.error));
 
                 parseResponse<T>(string.IsNullOrEmpty(www.error), www.text, callback);
+                www.Dispose();
             }
         }
 

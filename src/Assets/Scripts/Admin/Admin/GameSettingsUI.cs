@@ -45,14 +45,22 @@ namespace QuizMaker.Administrator
 
         public void OnClickSave()
         {
+            int topics, questions;
+            if (!int.TryParse(numberOfTopics.text, out topics) || !int.TryParse(numberOfQuestionsInGame.text, out questions))
+            {
+                return;
+            }
             AdminUI.SetLoaderActive(true);
-            AdminAPI.SetGameSettings(int.Parse(numberOfTopics.text), int.Parse(numberOfQuestionsInGame.text), onSetGameSettings);
+            AdminAPI.SetGameSettings(topics, questions, onSetGameSettings);
         }
 
         void onSetGameSettings(bool success, SetGameSettingsResponse res)
         {
             AdminUI.SetLoaderActive(false);
-            
+            if (!success || !res.Status)
+            {
+                AdminUI.OpenMainMenu();
+            }
         }
     }
 }

@@ -22,7 +22,11 @@ namespace QuizMaker.Administrator
 
         public void onClickSaveQuestionsNumber()
         {
-            int n = int.Parse(questionsNumberInAGame.text);
+            int n;
+            if (!int.TryParse(questionsNumberInAGame.text, out n))
+            {
+                return;
+            }
 
             AppConfig.Instance.SetQuestionsNumberInAGame(n);
         }

@@ -27,6 +27,7 @@ namespace QuizMaker.Administrator
 
         public void Initialize(Question q)
         {
+            StopAllCoroutines();
             if (string.IsNullOrEmpty(q.imageUrl))
             {
                 questionImageContainer.SetActive(false);
@@ -73,6 +74,11 @@ namespace QuizMaker.Administrator
         {
             // force hide image target
             target.transform.parent.gameObject.SetActive(false);
+            if (target.sprite != null)
+            {
+                Destroy(target.sprite.texture);
+                Destroy(target.sprite);
+            }
             target.sprite = null;
 
             Texture2D t = new Texture2D(1, 1);
@@ -82,11 +88,13 @@ namespace QuizMaker.Administrator
                 WWW www = new WWW(url);
                 yield return www;
 
-                t = www.texture;
+                Destroy(t);
+                t = string.IsNullOrEmpty(www.error) ? www.texture : null;
             }else if (AdminController.mode == GameMode.Single)
             {
                 var l = new LocalDataLoader.ImageLoader(url);
                 yield return l.load();
+                Destroy(t);
                 t = l.texture;
             }
 

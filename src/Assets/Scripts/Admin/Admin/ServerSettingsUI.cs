@@ -67,7 +67,7 @@ namespace QuizMaker.Administrator
                     break;
                 case ServerStatus.Success:
                     statusImage.color = Color.green;
-                    setButtonsIneractable(true, buttonsToBlockWhileWaiting);
+                    setButtonsIneractable(true, buttonsToBlockWhileFailed);
                     break;
             }
         }

@@ -26,7 +26,7 @@ namespace QuizMaker
                 {
                     WWW www = new WWW(this.imagePath);
                     yield return www;
-                    this.texture = www.texture;
+                    this.texture = string.IsNullOrEmpty(www.error) ? www.texture : null;
                     www.Dispose();
                 }
                 else if (File.Exists(this.imagePath))
@@ -185,9 +185,11 @@ namespace QuizMaker
             _question.body = body;
             _question.imageUrl = imageUrl;
             _question.topicId = topicId;
+            _question.answers = new Answer[answersTexts.Length];
 
             for (int i = 0; i < answersTexts.Length; i++)
             {
+                _question.answers[i] = new Answer();
                 _question.answers[i].id = i;
                 _question.answers[i].body = answersTexts[i];
                 _question.answers[i].imageUrl = answersImages[i];
