@@ -24,15 +24,15 @@ namespace QuizMaker
 			this.groupTop.SetActive(false);
 			this.groupBottom.SetActive(false);
 			this.panelLoading.SetActive(false);
-			VELVORIO_AuthManager.onAuthSuccessful += new Action<UserProfile>(this.onAuthSuccessful);
-			VELVORIO_AuthManager.onAuthFailed += new Action(this.onAuthFailed);
-			VELVORIO_AuthManager.onFacebookInit += new Action(this.onFacebookInit);
+			FacebookAuthManager.onAuthSuccessful += new Action<UserProfile>(this.onAuthSuccessful);
+			FacebookAuthManager.onAuthFailed += new Action(this.onAuthFailed);
+			FacebookAuthManager.onFacebookInit += new Action(this.onFacebookInit);
 			this.LogTest(1);
 			if (GameSystem.Instance().userProfile != null)
 			{
 				this.LogTest(2);
 				this.userPanelController.initialize(GameSystem.Instance().userProfile);
-				if (!ProfileManager.velvorioAuthManager.IsUserLogin())
+				if (!ProfileManager.facebookAuthManager.IsUserLogin())
 				{
 					this.LogTest(3);
 					this.panelLogin.SetActive(true);
@@ -62,9 +62,9 @@ namespace QuizMaker
 		}
 		private void OnDestroy()
 		{
-			VELVORIO_AuthManager.onAuthSuccessful -= new Action<UserProfile>(this.onAuthSuccessful);
-			VELVORIO_AuthManager.onAuthFailed -= new Action(this.onAuthFailed);
-			VELVORIO_AuthManager.onFacebookInit -= new Action(this.onFacebookInit);
+			FacebookAuthManager.onAuthSuccessful -= new Action<UserProfile>(this.onAuthSuccessful);
+			FacebookAuthManager.onAuthFailed -= new Action(this.onAuthFailed);
+			FacebookAuthManager.onFacebookInit -= new Action(this.onFacebookInit);
 			this.LogTest(6);
 		}
 		public void OnClickFacebookConnect()
@@ -72,12 +72,12 @@ namespace QuizMaker
 			this.LogTest(7);
 			this.panelLoading.SetActive(true);
 			this.trobber.TurnOn();
-			ProfileManager.velvorioAuthManager.FacebookConnect();
+			ProfileManager.facebookAuthManager.FacebookConnect();
 		}
 		private void onFacebookInit()
 		{
 			this.LogTest(8);
-			if (!ProfileManager.velvorioAuthManager.IsUserLogin())
+			if (!ProfileManager.facebookAuthManager.IsUserLogin())
 			{
 				this.LogTest(9);
 				this.panelLogin.SetActive(true);
@@ -104,7 +104,7 @@ namespace QuizMaker
 		{
 			this.LogTest(12);
 			Debug.Log("Login failed!");
-			if (!ProfileManager.velvorioAuthManager.IsUserLogin())
+			if (!ProfileManager.facebookAuthManager.IsUserLogin())
 			{
 				this.LogTest(13);
 				this.panelLogin.SetActive(true);
@@ -162,16 +162,16 @@ namespace QuizMaker
 			if (GameSystem.Instance().userProfile == null || string.IsNullOrEmpty(GameSystem.Instance().userProfile.fbID))
 			{
 				this.LogTest(22);
-				ProfileManager.velvorioAuthManager.FacebookConnect();
+				ProfileManager.facebookAuthManager.FacebookConnect();
 			}
 			else
 			{
 				this.LogTest(23);
-				while (!VELVORIO_FirebaseAPI.FirebaseOnline())
+				while (!FirebaseAPI.FirebaseOnline())
 				{
 					yield return new WaitForSeconds(0.1f);
 				}
-				ProfileManager.velvorioAuthManager.LoginDirectlyToFirebase();
+				ProfileManager.facebookAuthManager.LoginDirectlyToFirebase();
 			}
 			yield break;
 		}

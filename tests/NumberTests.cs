@@ -7,6 +7,6 @@ public class NumberTests
     public void KhmerDigitsAndThousandsGroups() => Fresh.Run(static () =>
     {
         Assert.Equal("១២០៩", APT_NumberUtils.KhmerNumberFrom(1209));
-        Assert.Equal("1,000,000", VELVORIO_NumberUtils.FormatNumber(1000000));
+        Assert.Equal("1,000,000", NumberUtils.FormatNumber(1000000));
     });
 }

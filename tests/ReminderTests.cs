@@ -14,7 +14,7 @@ public class ReminderTests
     [Fact]
     public void ThreeConsecutiveDaysFollowTheHourOfThePause() => Fresh.Run(static () =>
     {
-        var strategy = new ELVOVEX3ConsecutiveDayStrategy();
+        var strategy = new ConsecutiveDayStrategy();
         Assert.Equal(Today(13), strategy.GetRemindHoursFirstTime(10));
         Assert.Equal(Today(12, 30, 1), strategy.GetRemindHoursSecondTime(10));
         Assert.Equal(Today(12, 30, 2), strategy.GetRemindHoursThirdTime(10));
@@ -27,7 +27,7 @@ public class ReminderTests
     [Fact]
     public void OneTimeInTheDayMovesToTheNextSlot() => Fresh.Run(static () =>
     {
-        var strategy = new ELVOVEXRemindOneTimeInTheDayStrategy();
+        var strategy = new RemindOneTimeInTheDayStrategy();
         Assert.Equal(Today(12), strategy.GetRemindHoursTime(11));
         Assert.Equal(Today(16), strategy.GetRemindHoursTime(13));
         Assert.Equal(Today(18), strategy.GetRemindHoursTime(15));
@@ -38,18 +38,18 @@ public class ReminderTests
     [Fact]
     public void AndroidStrategyKeepsItsIdsInPlayerPrefsAndCancelsThemAll() => Fresh.Run(static () =>
     {
-        new ELVOVEX3ConsecutiveDayStrategy().StartOrResume();
+        new ConsecutiveDayStrategy().StartOrResume();
         Assert.Equal(new[] { 1, 2, 3 }, LocalNotification.Scheduled.Select(n => n.Id));
 
-        var later = new ELVOVEXAndroidNativePluginStrategy();
+        var later = new AndroidNativePluginStrategy();
         Assert.Equal(new[] { 1, 2, 3 }, later.FindScheduleNotification());
         later.CancelNotification(2);
-        Assert.Equal(new[] { 1, 3 }, new ELVOVEXAndroidNativePluginStrategy().FindScheduleNotification());
+        Assert.Equal(new[] { 1, 3 }, new AndroidNativePluginStrategy().FindScheduleNotification());
 
-        new ELVOVEX3ConsecutiveDayStrategy().Pause();
+        new ConsecutiveDayStrategy().Pause();
         Assert.Equal(new[] { 2, 1, 3 }, LocalNotification.Cancelled);
         Assert.Empty(LocalNotification.Scheduled);
-        Assert.Empty(new ELVOVEXAndroidNativePluginStrategy().FindScheduleNotification());
-        Assert.Equal(4, new ELVOVEXAndroidNativePluginStrategy().ScheduleNotificationAtTime(DateTime.Now.AddHours(1), "t", "m"));
+        Assert.Empty(new AndroidNativePluginStrategy().FindScheduleNotification());
+        Assert.Equal(4, new AndroidNativePluginStrategy().ScheduleNotificationAtTime(DateTime.Now.AddHours(1), "t", "m"));
     });
 }

@@ -27,7 +27,7 @@ public static partial class Scenes
         {
             Ui.Set(intro, "player" + i + "Name", Ui.Text(it, "Player" + i));
             Ui.Set(intro, i == 1 ? "myAvatar" : "opponentAvatar", Ui.Image(it, "Avatar" + i));
-            var rank = Ui.Add<ELVOVEXRankMentionAlert>(it, "Rank" + i, false);
+            var rank = Ui.Add<RankMentionAlert>(it, "Rank" + i, false);
             rank.textMentionTop = Ui.Text(rank.transform, "Place");
             rank.textMentionTopic = Ui.Text(rank.transform, "InTopic");
             Ui.Set(intro, i == 1 ? "rankAlertMine" : "rankAlertOpponent", rank);

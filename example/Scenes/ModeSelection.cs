@@ -37,11 +37,11 @@ public static partial class Scenes
         Ui.Set(facebook, "panelLoading", loading);
         facebook.trobber = Trobber(loading.transform, "Connecting...");
 
-        VELVORIO_ProfileController profile = Ui.Add<VELVORIO_ProfileController>(canvas, "ProfilePanel", false);
+        ProfileController profile = Ui.Add<ProfileController>(canvas, "ProfilePanel", false);
         profile.gameObject.AddComponent<CanvasGroup>();
         Ui.Text(profile.transform, "Title", "Profile");
         Ui.Set(profile, "userPanelController", UserPanel(profile.transform, "ProfileUser", true));
-        var stats = Ui.Add<VELVORIO_StatisticPanelController>(profile.transform, "Statistics");
+        var stats = Ui.Add<StatisticPanelController>(profile.transform, "Statistics");
         foreach (var (field, name) in new[] { ("textCorrectAnswer", "CorrectAnswers"), ("textIncorrectAnswer", "IncorrectAnswers"),
             ("textTotalQuestion", "Questions"), ("textTotalGame", "Games"), ("textTotalMillionaire", "Millionaires"), ("textBestGame", "BestGame") })
             Ui.Set(stats, field, Ui.Text(stats.transform, name));
@@ -49,12 +49,12 @@ public static partial class Scenes
         Ui.Button(profile.transform, "Close", profile.Hide);
         Ui.Button(user.transform, "Profile", profile.Show);
 
-        var ranking = Ui.Add<VELVORIO_RankingController>(canvas, "RankingPanel", false);
+        var ranking = Ui.Add<RankingController>(canvas, "RankingPanel", false);
         Ui.Text(ranking.transform, "Title", "Ranking");
         Ui.Button(bottom.transform, "Ranking", ranking.Show);
         var buttons = new[] { RankType.TopMoney, RankType.TopLevel, RankType.TopWin }.Select(type =>
         {
-            var b = Ui.Add<VELVORIO_ButtonRankType>(ranking.transform, type.ToString());
+            var b = Ui.Add<ButtonRankType>(ranking.transform, type.ToString());
             b.rankType = type;
             Ui.Set(b, "lineSelected", Ui.Node(b.transform, "Selected", false));
             b.gameObject.AddComponent<Image>();
@@ -68,18 +68,18 @@ public static partial class Scenes
         Ui.Button(ranking.transform, "CloseRanking", ranking.Hide);
 
         // More games: the list from the more-games URL, each game's banner a button to its store page.
-        var more = Ui.Add<VELVORIO_MoreGameController>(canvas, "MoreGamesPanel", false);
+        var more = Ui.Add<MoreGameController>(canvas, "MoreGamesPanel", false);
         Ui.Button(bottom.transform, "MoreGames", more.Show);
         var moreScroll = more.gameObject.AddComponent<ScrollRect>();
         moreScroll.content = (RectTransform)Ui.Node(more.transform, "Games").transform;
         Ui.Set(more, "scrollRect", moreScroll);
         Ui.Set(more, "content", moreScroll.content);
-        var game = Ui.Add<VELVORIO_MoreGameItemUI>(moreScroll.content, "Game");
+        var game = Ui.Add<MoreGameItemUI>(moreScroll.content, "Game");
         game.image = game.gameObject.AddComponent<Image>();
         game.button = game.gameObject.AddComponent<Button>();
         game.isDefault = true;
         Ui.Set(more, "defaultItem", (RectTransform)game.transform);
-        more.panelWaiting = Ui.Add<VELVORIO_PanelWaiting>(more.transform, "Waiting", false);
+        more.panelWaiting = Ui.Add<PanelWaiting>(more.transform, "Waiting", false);
         more.panelWaiting.trobber = Trobber(more.panelWaiting.transform, "Loading...");
         Ui.Button(more.transform, "CloseMoreGames", more.Hide);
 
@@ -91,9 +91,9 @@ public static partial class Scenes
     }
 
     /// <summary>A ranking list: its rows (an inactive row template), my row and the waiting panel.</summary>
-    static VELVORIO_RankContentController RankList(Transform parent, string name, RankType type, VELVORIO_ProfileController profile)
+    static RankContentController RankList(Transform parent, string name, RankType type, ProfileController profile)
     {
-        var list = Ui.Add<VELVORIO_RankContentController>(parent, name, false);
+        var list = Ui.Add<RankContentController>(parent, name, false);
         Ui.Set(list, "rankType", type);
         Ui.Set(list, "profileController", profile);
         var scroll = list.gameObject.AddComponent<ScrollRect>();
@@ -103,7 +103,7 @@ public static partial class Scenes
         Ui.Set(list, "defaultItem", (RectTransform)RankRow(scroll.content, "Row").transform);
         Ui.Set(list, "playerItem", RankRow(list.transform, "Me"));
         scroll.content.GetChild(0).gameObject.SetActive(false);
-        var waiting = Ui.Add<VELVORIO_PanelWaiting>(list.transform, "Waiting", false);
+        var waiting = Ui.Add<PanelWaiting>(list.transform, "Waiting", false);
         waiting.trobber = Trobber(waiting.transform, "Loading...");
         Ui.Set(list, "panelWaiting", waiting);
         return list;

@@ -36,7 +36,7 @@ public class GameSystem : MonoBehaviour
 
 	//Save IsFirst Load
 	public int _isFirstLoad = 1;
-	public VELVORIO_AuthManager velvorioAuthManager;
+	public FacebookAuthManager facebookAuthManager;
 
 	public DataManager dataManager;
 	public StateMachine stateMachine;
@@ -133,20 +133,20 @@ public class GameSystem : MonoBehaviour
 			
 			
 				
-				GameObject goELVOVEXGameManager = new GameObject("ELVOVEXGameManager");
-				goELVOVEXGameManager.transform.SetParent(transform);
-				goELVOVEXGameManager.AddComponent<ELVOVEXGameManager>();
+				GameObject goAppLifecycleManager = new GameObject("AppLifecycleManager");
+				goAppLifecycleManager.transform.SetParent(transform);
+				goAppLifecycleManager.AddComponent<AppLifecycleManager>();
 			
 
 			
-			GameObject goVELVORIO_AuthManager = new GameObject("VELVORIO_AuthManager");
-			goVELVORIO_AuthManager.transform.SetParent(transform);
-			velvorioAuthManager = goVELVORIO_AuthManager.AddComponent<VELVORIO_AuthManager>();
+			GameObject goFacebookAuthManager = new GameObject("FacebookAuthManager");
+			goFacebookAuthManager.transform.SetParent(transform);
+			facebookAuthManager = goFacebookAuthManager.AddComponent<FacebookAuthManager>();
 
 			GameObject goProfileManager = new GameObject("ProfileManager");
 			goProfileManager.transform.SetParent(transform);
 			
-			ProfileManager.velvorioAuthManager = velvorioAuthManager.GetComponent<VELVORIO_AuthManager>();
+			ProfileManager.facebookAuthManager = facebookAuthManager.GetComponent<FacebookAuthManager>();
 
 
 
@@ -158,11 +158,11 @@ public class GameSystem : MonoBehaviour
 
 			GameObject goFireBaseAPI = new GameObject("FireBaseAPI");
 			goFireBaseAPI.transform.SetParent(transform);
-			goFireBaseAPI.AddComponent<QuizMaker.Server.VELVORIO_FirebaseAPI>();
+			goFireBaseAPI.AddComponent<QuizMaker.Server.FirebaseAPI>();
 
 			GameObject goFireBaseManager = new GameObject("FireBaseManager");
 			goFireBaseManager.transform.SetParent(transform);
-			goFireBaseManager.AddComponent<VELVORIO_FireBaseDatabaseManager>();
+			goFireBaseManager.AddComponent<FireBaseDatabaseManager>();
 
 
 		}

@@ -71,12 +71,12 @@ namespace QuizMaker.InGame
                 long money2Update = totalMoney + moneyValue;
                 profile.money = money2Update;
 
-                VELVORIO_FirebaseAPI.UpdateMoney(profile, money2Update);
+                FirebaseAPI.UpdateMoney(profile, money2Update);
 
                 if (moneyValue > profile.statistic.bestGame)
                 {
                     profile.statistic.bestGame = moneyValue;
-                    VELVORIO_FirebaseAPI.UpdateBestGame(profile, moneyValue);
+                    FirebaseAPI.UpdateBestGame(profile, moneyValue);
                 }
 
             }

@@ -46,7 +46,7 @@ namespace QuizMaker
         {
             username.text = profile.displayname;
             if (money != null) {
-                money.text = string.Format("{0}$", VELVORIO_NumberUtils.FormatNumber(profile.money));
+                money.text = string.Format("{0}$", NumberUtils.FormatNumber(profile.money));
             }
             if (coins != null) coins.text = profile.coins.ToString();
             if (!firstInit)
@@ -66,11 +66,11 @@ namespace QuizMaker
             }
 
             if(level != null) {
-                level.text = "Level : " + VELVORIO_NumberUtils.FormatNumber(profile.level);
+                level.text = "Level : " + NumberUtils.FormatNumber(profile.level);
             }
             if (textTopWin != null)
             {
-                textTopWin.text = "" + VELVORIO_NumberUtils.FormatNumber(profile.statistic.totalMillionaires);
+                textTopWin.text = "" + NumberUtils.FormatNumber(profile.statistic.totalMillionaires);
             }
             this.profile = profile;
         }

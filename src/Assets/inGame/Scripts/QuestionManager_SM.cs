@@ -101,7 +101,7 @@ namespace QuizMaker.InGame
                             corrects++;
                             userProfile.statistic.correctAnswers = corrects;
                             
-                            VELVORIO_FirebaseAPI.UpdateCorrectAnswers(userProfile, corrects);
+                            FirebaseAPI.UpdateCorrectAnswers(userProfile, corrects);
                         }
                     });
                 }
@@ -128,7 +128,7 @@ namespace QuizMaker.InGame
                             int count = userProfile.statistic.totalMillionaires;
                             count++;
                             userProfile.statistic.totalMillionaires = count;
-                            VELVORIO_FirebaseAPI.UpdateTotalMillionaires(userProfile, count);
+                            FirebaseAPI.UpdateTotalMillionaires(userProfile, count);
                         }
                     } else {
                         ShowPanelMoneyTree();
@@ -186,7 +186,7 @@ namespace QuizMaker.InGame
                 int count = userProfile.statistic.totalQuestions;
                 count++;
                 userProfile.statistic.totalQuestions = count;
-                VELVORIO_FirebaseAPI.UpdateTotalQuestions(userProfile, count);
+                FirebaseAPI.UpdateTotalQuestions(userProfile, count);
             }
 
         }

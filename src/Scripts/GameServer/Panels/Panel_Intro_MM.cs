@@ -24,8 +24,8 @@ namespace QuizMaker.InGame {
         [SerializeField] private Trobber trobber;
         [SerializeField] private Image myAvatar;
         [SerializeField] private Image opponentAvatar;
-        [SerializeField] private ELVOVEXRankMentionAlert rankAlertMine;
-        [SerializeField] private ELVOVEXRankMentionAlert rankAlertOpponent;
+        [SerializeField] private RankMentionAlert rankAlertMine;
+        [SerializeField] private RankMentionAlert rankAlertOpponent;
         [SerializeField] GameObject coinRightPrefabs;
         [SerializeField] GameObject coinLeftPrefabs;
         [SerializeField] Text textCoinBet;

@@ -1,18 +1,20 @@
-using System.Collections;
-using UnityEngine;
-
 namespace QuizMaker.AppStateMachine
 {
-	public class StateManager : MonoBehaviour
+	/// <summary>
+	/// The application states; StateMachine loads the scene of the same name (to.ToString()).
+	/// None is the state before any change, so that the first ChangeState always loads its scene.
+	/// </summary>
+	public enum State
 	{
-		protected virtual void Awake()
-		{
-			StateMachine.SetCurrentState(this);
-		}
-
-		public virtual IEnumerator onStateUnloading()
-		{
-			yield return null;
-		}
+		None,
+		_LoadGeneralData,
+		ConnectionFailed,
+		Auth,
+		InitializeProfile,
+		ModeSelection,
+		MenuMultiplayerMode,
+		InGameMultiplayerMode,
+		InGameMultiplayerMode_en,
+		InGameSingleMode
 	}
 }

@@ -38,7 +38,7 @@ namespace QuizMaker
 
         // singleton hidden field
         public static AuthManager authManager;
-        public static VELVORIO_AuthManager velvorioAuthManager;
+        public static FacebookAuthManager facebookAuthManager;
         public static GameManager gameManager;
         private static  ProfileManager singleton;
 
@@ -54,7 +54,7 @@ namespace QuizMaker
             singleton = this;
 
             authManager = GetComponent<AuthManager>();
-            if (GetComponent<VELVORIO_AuthManager>() != null) velvorioAuthManager = GetComponent<VELVORIO_AuthManager>();
+            if (GetComponent<FacebookAuthManager>() != null) facebookAuthManager = GetComponent<FacebookAuthManager>();
 
             gameManager = GetComponent<GameManager>();
             DontDestroyOnLoad(gameObject);

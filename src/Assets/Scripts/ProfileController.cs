@@ -4,13 +4,13 @@ using UnityEngine.UI;
 
 namespace QuizMaker
 {
-	public class VELVORIO_ProfileController : Panel
+	public class ProfileController : Panel
 	{
 
 		[SerializeField]
 		UserPanelController userPanelController;
 		[SerializeField]
-		VELVORIO_StatisticPanelController statisticController;
+		StatisticPanelController statisticController;
 		
 		// Use this for initialization
 		void Start ()

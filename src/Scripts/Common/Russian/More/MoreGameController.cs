@@ -22,13 +22,13 @@ namespace QuizMaker
         public bool ios;
     }
 
-    public class VELVORIO_MoreGameController : Panel
+    public class MoreGameController : Panel
     {
         [SerializeField] RectTransform content;
         [SerializeField] RectTransform defaultItem;
         [SerializeField] ScrollRect scrollRect;
-        [SerializeField] public VELVORIO_PanelWaiting panelWaiting;
-        VELVORIO_MoreGameHelper helper;
+        [SerializeField] public PanelWaiting panelWaiting;
+        MoreGameHelper helper;
 
         string urlToDownloadBundle = "http://moregames.example/moregames/moregames.php";
         void Start()
@@ -38,13 +38,13 @@ namespace QuizMaker
 
         void OnEnable()
         {
-            VELVORIO_MoreGameHelper.onDownloadProgress += onDownloadProgress;
-            VELVORIO_MoreGameHelper.onDownloaded += onDownloaded;
+            MoreGameHelper.onDownloadProgress += onDownloadProgress;
+            MoreGameHelper.onDownloaded += onDownloaded;
         }
         void OnDisable()
         {
-            VELVORIO_MoreGameHelper.onDownloadProgress -= onDownloadProgress;
-            VELVORIO_MoreGameHelper.onDownloaded -= onDownloaded;
+            MoreGameHelper.onDownloadProgress -= onDownloadProgress;
+            MoreGameHelper.onDownloaded -= onDownloaded;
         }
 
         public override void Show()
@@ -62,8 +62,8 @@ namespace QuizMaker
         void LoadGames()
         {
             panelWaiting.Show();
-            var helperGO = new GameObject("VELVORIO_MoreGameHelper");
-            helper = helperGO.AddComponent<VELVORIO_MoreGameHelper>();
+            var helperGO = new GameObject("MoreGameHelper");
+            helper = helperGO.AddComponent<MoreGameHelper>();
             StartCoroutine(helper.LoadFromFirebaseWithUrl(urlToDownloadBundle));
         }
 
@@ -102,7 +102,7 @@ namespace QuizMaker
 
                     MoreGameItem item = list[i - 1];
                     RectTransform itemGO = Instantiate(defaultItem) as RectTransform;
-                    VELVORIO_MoreGameItemUI game = itemGO.gameObject.GetComponent<VELVORIO_MoreGameItemUI>();
+                    MoreGameItemUI game = itemGO.gameObject.GetComponent<MoreGameItemUI>();
                     game.name = "" + index;
                     game.isDefault = false;
                     game.button.onClick.AddListener(() => onClick(item));
@@ -133,9 +133,9 @@ namespace QuizMaker
         {
             foreach (Transform tfr in content.transform)
             {
-                if (!tfr.GetComponent<VELVORIO_MoreGameItemUI>().isDefault)
+                if (!tfr.GetComponent<MoreGameItemUI>().isDefault)
                 {
-                    tfr.GetComponent<VELVORIO_MoreGameItemUI>().button.onClick.RemoveAllListeners();
+                    tfr.GetComponent<MoreGameItemUI>().button.onClick.RemoveAllListeners();
                     Destroy(tfr.gameObject);
                 }
             }

@@ -7,7 +7,7 @@ using Facebook.Unity;
 using QuizMaker.Server;
 namespace QuizMaker.Auth
 {
-	public class VELVORIO_AuthManager : MonoBehaviour
+	public class FacebookAuthManager : MonoBehaviour
 	{
 		public static event Action onAuthFailed;
 		public static event Action<UserProfile> onAuthSuccessful;
@@ -53,9 +53,9 @@ namespace QuizMaker.Auth
 				{
 					Debug.Log("Facebook init successfully! And start activate app.");
 					FB.ActivateApp();
-					if (VELVORIO_AuthManager.onFacebookInit != null)
+					if (FacebookAuthManager.onFacebookInit != null)
 					{
-						VELVORIO_AuthManager.onFacebookInit();
+						FacebookAuthManager.onFacebookInit();
 					}
 				}, null, null);
 			}
@@ -63,9 +63,9 @@ namespace QuizMaker.Auth
 			{
 				Debug.Log("Facebook already init, so start activate app!");
 				FB.ActivateApp();
-				if (VELVORIO_AuthManager.onFacebookInit != null)
+				if (FacebookAuthManager.onFacebookInit != null)
 				{
-					VELVORIO_AuthManager.onFacebookInit();
+					FacebookAuthManager.onFacebookInit();
 				}
 			}
 		}
@@ -110,9 +110,9 @@ namespace QuizMaker.Auth
 			else
 			{
 				Debug.LogError("Failed to Initialize the Facebook SDK");
-				if (VELVORIO_AuthManager.onAuthFailed != null)
+				if (FacebookAuthManager.onAuthFailed != null)
 				{
-					VELVORIO_AuthManager.onAuthFailed();
+					FacebookAuthManager.onAuthFailed();
 				}
 			}
 		}
@@ -160,21 +160,21 @@ namespace QuizMaker.Auth
 			{
 				Debug.Log("Success from facebook now start Signin with firebase......");
 				Debug.Log("Token received");
-				VELVORIO_FirebaseAPI.signIn(profile, AccessToken.CurrentAccessToken.TokenString, delegate(bool sucess, UserProfileResponse response)
+				FirebaseAPI.signIn(profile, AccessToken.CurrentAccessToken.TokenString, delegate(bool sucess, UserProfileResponse response)
 				{
 					if (sucess)
 					{
 						this.OnFirebaseAuthenticated(response.userProfile);
 					}
-					else if (VELVORIO_AuthManager.onAuthFailed != null)
+					else if (FacebookAuthManager.onAuthFailed != null)
 					{
-						VELVORIO_AuthManager.onAuthFailed();
+						FacebookAuthManager.onAuthFailed();
 					}
 				});
 			}
-			else if (VELVORIO_AuthManager.onAuthFailed != null)
+			else if (FacebookAuthManager.onAuthFailed != null)
 			{
-				VELVORIO_AuthManager.onAuthFailed();
+				FacebookAuthManager.onAuthFailed();
 			}
 		}
 		public void LoginDirectlyToFirebase()
@@ -186,15 +186,15 @@ namespace QuizMaker.Auth
 				fbID = userProfile.fbID,
 				id = userProfile.id
 			};
-			VELVORIO_FirebaseAPI.signIn(userProfile, AccessToken.CurrentAccessToken.TokenString, delegate(bool sucess, UserProfileResponse response)
+			FirebaseAPI.signIn(userProfile, AccessToken.CurrentAccessToken.TokenString, delegate(bool sucess, UserProfileResponse response)
 			{
 				if (sucess)
 				{
 					this.OnFirebaseAuthenticated(response.userProfile);
 				}
-				else if (VELVORIO_AuthManager.onAuthFailed != null)
+				else if (FacebookAuthManager.onAuthFailed != null)
 				{
-					VELVORIO_AuthManager.onAuthFailed();
+					FacebookAuthManager.onAuthFailed();
 				}
 			});
 		}
@@ -205,15 +205,15 @@ namespace QuizMaker.Auth
 		public IEnumerator FirebaseLoading(UserProfile profile)
 		{
 			yield return new WaitForSeconds(4f);
-			VELVORIO_FirebaseAPI.signIn(profile, AccessToken.CurrentAccessToken.TokenString, delegate(bool sucess, UserProfileResponse response)
+			FirebaseAPI.signIn(profile, AccessToken.CurrentAccessToken.TokenString, delegate(bool sucess, UserProfileResponse response)
 			{
 				if (sucess)
 				{
 					base.StartCoroutine(this.loadAvatar(response.userProfile, new Action<UserProfile>(this.onAvatarLoaded)));
 				}
-				else if (VELVORIO_AuthManager.onAuthFailed != null)
+				else if (FacebookAuthManager.onAuthFailed != null)
 				{
-					VELVORIO_AuthManager.onAuthFailed();
+					FacebookAuthManager.onAuthFailed();
 				}
 			});
 			yield break;
@@ -242,9 +242,9 @@ namespace QuizMaker.Auth
 		}
 		private void onAvatarLoaded(UserProfile profile)
 		{
-			if (VELVORIO_AuthManager.onAuthSuccessful != null)
+			if (FacebookAuthManager.onAuthSuccessful != null)
 			{
-				VELVORIO_AuthManager.onAuthSuccessful(profile);
+				FacebookAuthManager.onAuthSuccessful(profile);
 			}
 		}
 		private void saveAvatarToLocal(Sprite avatar, UserProfile profile)

@@ -2,10 +2,10 @@ using System;
 using UnityEngine;
 
 
-public class ELVOVEX3ConsecutiveDayStrategy : SMPISchedulingStrategy
+public class ConsecutiveDayStrategy : SMPISchedulingStrategy
 {
 
-    public ELVOVEX3ConsecutiveDayStrategy()
+    public ConsecutiveDayStrategy()
     {
 
     }
@@ -14,26 +14,26 @@ public class ELVOVEX3ConsecutiveDayStrategy : SMPISchedulingStrategy
 
     public void StartOrResume()
     {
-        ELVOVEXNotificationUtils scheduler = new ELVOVEXNotificationUtils();
+        NotificationUtils scheduler = new NotificationUtils();
         DateTime remider_notification_date;
         String notification_msg;
         remider_notification_date = GetRemindHoursFirstTime(DateTime.Now.Hour);
         notification_msg = GetMessageOnHourFirstTime(remider_notification_date.Hour, (remider_notification_date.Date > DateTime.Now.Date));
-        scheduler.ScheduleNotificationAtTime(remider_notification_date, ELVOVEXNotificationManager.titleNotification, notification_msg);
+        scheduler.ScheduleNotificationAtTime(remider_notification_date, NotificationManager.titleNotification, notification_msg);
 
         remider_notification_date = GetRemindHoursSecondTime(DateTime.Now.Hour);
         notification_msg = GetMessageOnHourSecondTime(remider_notification_date.Hour);
-        scheduler.ScheduleNotificationAtTime(remider_notification_date, ELVOVEXNotificationManager.titleNotification, notification_msg);
+        scheduler.ScheduleNotificationAtTime(remider_notification_date, NotificationManager.titleNotification, notification_msg);
 
         remider_notification_date = GetRemindHoursThirdTime(DateTime.Now.Hour);
         notification_msg = GetMessageOnHourThirdTime(remider_notification_date.Hour);
-        scheduler.ScheduleNotificationAtTime(remider_notification_date, ELVOVEXNotificationManager.titleNotification, notification_msg);
+        scheduler.ScheduleNotificationAtTime(remider_notification_date, NotificationManager.titleNotification, notification_msg);
 
     }
 
     public void Pause()
     {
-        ELVOVEXNotificationUtils scheduler = new ELVOVEXNotificationUtils();
+        NotificationUtils scheduler = new NotificationUtils();
         scheduler.CancelAllNotification();
     }
 

@@ -1,6 +1,6 @@
 using System.Globalization;
 
-public class VELVORIO_NumberUtils
+public class NumberUtils
 {
     /// <summary>
     /// The number with its thousands grouped: 1000000 -> "1,000,000".

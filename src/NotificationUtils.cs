@@ -17,14 +17,14 @@ public interface SMPISchedulingStrategy
 }
 
 
-public class ELVOVEXNotificationUtils
+public class NotificationUtils
 {
     private SMPINotifcationAwareStrategy awareStrategy;
 
-    public ELVOVEXNotificationUtils()
+    public NotificationUtils()
     {
         #if UNITY_ANDROID
-        awareStrategy = new ELVOVEXAndroidNativePluginStrategy();
+        awareStrategy = new AndroidNativePluginStrategy();
         #else
         awareStrategy = new SMPiOSNativePluginStrategy();
         #endif

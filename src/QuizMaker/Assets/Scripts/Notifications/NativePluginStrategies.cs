@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 
-public class ELVOVEXAndroidNativePluginStrategy : SMPINotifcationAwareStrategy
+public class AndroidNativePluginStrategy : SMPINotifcationAwareStrategy
 {
     private const string NOTIFICATION_LIST_ID_KEY = "ELVOVEXAndroidNotificationManagerKey";
     private const string NOTIFICATION_ID_KEY = "ELVOVEXAndroidNotificationManagerKey_ID";
@@ -11,7 +11,7 @@ public class ELVOVEXAndroidNativePluginStrategy : SMPINotifcationAwareStrategy
 
     private List<int> list_notification_id;
 
-    public ELVOVEXAndroidNativePluginStrategy()
+    public AndroidNativePluginStrategy()
     {
         InitListID();
     }

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 namespace QuizMaker
 {
-    public class VELVORIO_StatisticPanelController : MonoBehaviour
+    public class StatisticPanelController : MonoBehaviour
     {
 
         [SerializeField]
@@ -27,7 +27,7 @@ namespace QuizMaker
             textTotalQuestion.text = profile.statistic.totalQuestions.ToString();
             textTotalGame.text = profile.statistic.totalGames.ToString();
             textTotalMillionaire.text = profile.statistic.totalMillionaires.ToString();
-            textBestGame.text = string.Format("{0}$", VELVORIO_NumberUtils.FormatNumber(profile.statistic.bestGame)); 
+            textBestGame.text = string.Format("{0}$", NumberUtils.FormatNumber(profile.statistic.bestGame)); 
         }
     }
 

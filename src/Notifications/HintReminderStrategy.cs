@@ -1,6 +1,6 @@
-public class ELVOVEXHintReminderStrategy : SMPISchedulingStrategy
+public class HintReminderStrategy : SMPISchedulingStrategy
 {
-    public ELVOVEXHintReminderStrategy()
+    public HintReminderStrategy()
     {
     }
 

@@ -45,12 +45,12 @@ namespace QuizMaker.MenuScene
                 long currentMoney = userProfile.money;
                 long moneyAfterEarn = currentMoney + totalEarn;
                 userProfile.money = moneyAfterEarn;
-                VELVORIO_FirebaseAPI.UpdateMoney(userProfile, moneyAfterEarn);
+                FirebaseAPI.UpdateMoney(userProfile, moneyAfterEarn);
 
                 if (totalEarn > userProfile.statistic.bestGame)
                 {
                     userProfile.statistic.bestGame = totalEarn;
-                    VELVORIO_FirebaseAPI.UpdateBestGame(userProfile, totalEarn);
+                    FirebaseAPI.UpdateBestGame(userProfile, totalEarn);
                 }
             }
             HidePopup();

@@ -8,7 +8,7 @@ using SimpleJSON;
 namespace QuizMaker
 {
 
-    public class VELVORIO_MoreGameHelper : MonoBehaviour
+    public class MoreGameHelper : MonoBehaviour
     {
         public static Action<float> onDownloadProgress;
         public static Action<List<MoreGameItem>> onDownloaded;

@@ -9,13 +9,13 @@ using Firebase.Auth;
 using Firebase.Database;
 using Firebase.Unity.Editor;
 using UnityEngine;
-using VELVORIO_MyCode;
+using MyCode;
 
 namespace QuizMaker.Server
 {
-    public class VELVORIO_FirebaseAPI : MonoBehaviour
+    public class FirebaseAPI : MonoBehaviour
     {
-        static VELVORIO_FirebaseAPI singleton;
+        static FirebaseAPI singleton;
         DependencyStatus dependencyStatus = DependencyStatus.UnavailableOther;
         bool isOnline = false;
 
@@ -216,13 +216,13 @@ namespace QuizMaker.Server
 
         void OnAuthenticated()
         {
-            VELVORIO_FireBaseDatabaseManager.databaseManager.FindUser();
+            FireBaseDatabaseManager.databaseManager.FindUser();
         }
         
         IEnumerator FindUser()
         {
             yield return new WaitForSeconds(1f);
-            VELVORIO_FireBaseDatabaseManager.databaseManager.FindUser();
+            FireBaseDatabaseManager.databaseManager.FindUser();
         }
 
         public void writeNewUser(UserProfile user)

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 namespace QuizMaker
 {
-    public class VELVORIO_PanelWaiting : MonoBehaviour
+    public class PanelWaiting : MonoBehaviour
     {
         [SerializeField] public Trobber trobber;
 

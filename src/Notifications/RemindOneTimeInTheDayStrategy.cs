@@ -1,10 +1,10 @@
 using System;
 using UnityEngine;
 
-public class ELVOVEXRemindOneTimeInTheDayStrategy : SMPISchedulingStrategy
+public class RemindOneTimeInTheDayStrategy : SMPISchedulingStrategy
 {
 
-    public ELVOVEXRemindOneTimeInTheDayStrategy()
+    public RemindOneTimeInTheDayStrategy()
     {
     }
 
@@ -14,13 +14,13 @@ public class ELVOVEXRemindOneTimeInTheDayStrategy : SMPISchedulingStrategy
     {
         DateTime remider_notification_date = GetRemindHoursTime(DateTime.Now.Hour);
         String notification_msg = GetMessageOnHour(remider_notification_date.Hour, (remider_notification_date.Date > DateTime.Now.Date));
-        ELVOVEXNotificationUtils scheduler = new ELVOVEXNotificationUtils();
-        scheduler.ScheduleNotificationAtTime(remider_notification_date, ELVOVEXNotificationManager.titleNotification, notification_msg);
+        NotificationUtils scheduler = new NotificationUtils();
+        scheduler.ScheduleNotificationAtTime(remider_notification_date, NotificationManager.titleNotification, notification_msg);
     }
 
     public void Pause()
     {
-        ELVOVEXNotificationUtils scheduler = new ELVOVEXNotificationUtils();
+        NotificationUtils scheduler = new NotificationUtils();
         scheduler.CancelAllNotification();
     }
 

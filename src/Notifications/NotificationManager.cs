@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class ELVOVEXNotificationManager
+public class NotificationManager
 {
     private SMPISchedulingStrategy schedulingStrategy;
 
@@ -18,7 +18,7 @@ public class ELVOVEXNotificationManager
 
     #endregion
 
-    public ELVOVEXNotificationManager()
+    public NotificationManager()
     {
 
     }

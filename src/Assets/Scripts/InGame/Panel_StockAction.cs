@@ -35,7 +35,7 @@ namespace QuizMaker.InGame
                 int totalGames = userProfile.statistic.totalGames;
                 totalGames++;
                 userProfile.statistic.totalGames = totalGames;
-                VELVORIO_FirebaseAPI.UpdateTotalGame(userProfile, totalGames);
+                FirebaseAPI.UpdateTotalGame(userProfile, totalGames);
             }
             updateSoundUI();
             updateSoundListeners();

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class VELVORIO_ButtonRankType : MonoBehaviour
+public class ButtonRankType : MonoBehaviour
 {
 
     public RankType rankType;

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 namespace QuizMaker
 {
 
-    public class VELVORIO_RankContentController : MonoBehaviour
+    public class RankContentController : MonoBehaviour
     {
 
         [SerializeField]
@@ -22,10 +22,10 @@ namespace QuizMaker
         [SerializeField]
         UserPanelController playerItem;
         [SerializeField]
-        public VELVORIO_PanelWaiting panelWaiting;
+        public PanelWaiting panelWaiting;
 
         [SerializeField]
-        private VELVORIO_ProfileController profileController;
+        private ProfileController profileController;
 
         public UserListResponse responseList;
         bool alreadyInitData = false;
@@ -139,7 +139,7 @@ namespace QuizMaker
                             itemScript.button.onClick.AddListener(() => onClick(itemScript));
 
                             // Download user avatar
-                            GameSystem.Instance().StartCoroutine(GameSystem.Instance().velvorioAuthManager.loadAvatar(userData, (UserProfile newProfile) =>
+                            GameSystem.Instance().StartCoroutine(GameSystem.Instance().facebookAuthManager.loadAvatar(userData, (UserProfile newProfile) =>
                             {
                                 itemScript.SetAvatar(newProfile.avatar);
                             }));

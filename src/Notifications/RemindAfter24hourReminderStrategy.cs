@@ -1,9 +1,9 @@
 using System;
 using UnityEngine;
 
-public class ELVOVEXRemindAfter24hourReminderStrategy : SMPISchedulingStrategy
+public class RemindAfter24hourReminderStrategy : SMPISchedulingStrategy
 {
-    public ELVOVEXRemindAfter24hourReminderStrategy()
+    public RemindAfter24hourReminderStrategy()
     {
 
     }
@@ -13,13 +13,13 @@ public class ELVOVEXRemindAfter24hourReminderStrategy : SMPISchedulingStrategy
     public void StartOrResume()
     {
         DateTime current_date_time = DateTime.Now.AddHours(24);
-        ELVOVEXNotificationUtils scheduler = new ELVOVEXNotificationUtils();
+        NotificationUtils scheduler = new NotificationUtils();
         scheduler.getAwareStrategy.ScheduleNotificationAtTime(current_date_time,"ជំរាបសួរ" ,"Test fenvivan notification");
     }
 
     public void Pause()
     {
-        ELVOVEXNotificationUtils scheduler = new ELVOVEXNotificationUtils();
+        NotificationUtils scheduler = new NotificationUtils();
         scheduler.getAwareStrategy.CancelAllNotification();
     }
 

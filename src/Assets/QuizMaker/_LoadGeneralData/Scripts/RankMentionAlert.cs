@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class ELVOVEXRankMentionAlert : MonoBehaviour
+public class RankMentionAlert : MonoBehaviour
 {
     public Text textMentionTop;
     public Text textMentionTopic;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class VELVORIO_MoreGameItemUI : MonoBehaviour
+public class MoreGameItemUI : MonoBehaviour
 {
     public Image image;
     public Button button;

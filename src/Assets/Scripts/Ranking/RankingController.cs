@@ -4,16 +4,16 @@ using UnityEngine.UI;
 
 namespace QuizMaker.InGame
 {
-    public class VELVORIO_RankingController : Panel
+    public class RankingController : Panel
     {
         [SerializeField]
-        VELVORIO_RankContentController rankTopMoneyController;
+        RankContentController rankTopMoneyController;
         [SerializeField]
-        VELVORIO_RankContentController rankTopLevelController;
+        RankContentController rankTopLevelController;
         [SerializeField]
-        VELVORIO_RankContentController rankTopWinController;
+        RankContentController rankTopWinController;
         [SerializeField]
-        VELVORIO_ButtonRankType[] buttonRankTypeList;
+        ButtonRankType[] buttonRankTypeList;
 
         RankType selectedRankType;
 
@@ -43,7 +43,7 @@ namespace QuizMaker.InGame
                     })
                     .Show();
             }
-            else if (!ProfileManager.velvorioAuthManager.IsUserLogin())
+            else if (!ProfileManager.facebookAuthManager.IsUserLogin())
             {
                 new MNPopup("Confirm", "Please login with Facebook account!")
                     .AddAction("OK", () =>
@@ -68,7 +68,7 @@ namespace QuizMaker.InGame
                 // Select default first button
                 buttonRankTypeList[0].SetSelected(true);
                 buttonRankTypeList[0].GetComponent<Button>().Select();
-                VELVORIO_FirebaseAPI.getUsersTopMoney(50, (success, res) =>
+                FirebaseAPI.getUsersTopMoney(50, (success, res) =>
                 {
                     UnityMainThreadDispatcher.Instance().Enqueue(() =>
                     {
@@ -78,7 +78,7 @@ namespace QuizMaker.InGame
                     });
 
                 });
-                VELVORIO_FirebaseAPI.getUsersTopMoney(50, (success, res) =>
+                FirebaseAPI.getUsersTopMoney(50, (success, res) =>
                 {
                     UnityMainThreadDispatcher.Instance().Enqueue(() =>
                     {
@@ -88,7 +88,7 @@ namespace QuizMaker.InGame
                     });
 
                 }, "level");
-                VELVORIO_FirebaseAPI.getUsersTopMoney(50, (success, res) =>
+                FirebaseAPI.getUsersTopMoney(50, (success, res) =>
                 {
                     UnityMainThreadDispatcher.Instance().Enqueue(() =>
                     {
@@ -111,7 +111,7 @@ namespace QuizMaker.InGame
 
         void DeselectAllButton()
         {
-            foreach (VELVORIO_ButtonRankType button in buttonRankTypeList)
+            foreach (ButtonRankType button in buttonRankTypeList)
             {
                 button.SetSelected(false);
             }
@@ -142,7 +142,7 @@ namespace QuizMaker.InGame
 
         }
 
-        public void DoSelectRankType(VELVORIO_ButtonRankType button)
+        public void DoSelectRankType(ButtonRankType button)
         {
             if (selectedRankType != button.rankType)
             {

@@ -4,9 +4,9 @@ using UnityEngine;
 using Firebase;
 using Firebase.Unity.Editor;
 
-public class VELVORIO_FireBaseDatabaseManager : MonoBehaviour {
+public class FireBaseDatabaseManager : MonoBehaviour {
     private DependencyStatus dependencyStatus = DependencyStatus.UnavailableOther;
-    public static VELVORIO_FireBaseDatabaseManager databaseManager;
+    public static FireBaseDatabaseManager databaseManager;
     
     // Use this for initialization
     void Awake () //not Start()!!!

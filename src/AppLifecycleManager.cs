@@ -2,13 +2,13 @@ using System;
 using UnityEngine;
 
 
-public class ELVOVEXGameManager : MonoBehaviour
+public class AppLifecycleManager : MonoBehaviour
 {
 
     private const string LAST_FREE_TURN_TIME_NAME = "LastFreeTurnTimeTicks";
 
     public static Action<bool> OnApllicationPause;
-    public ELVOVEXNotificationManager notificationManager;
+    public NotificationManager notificationManager;
 
     #region  Lifecycle methods
 
@@ -70,8 +70,8 @@ public class ELVOVEXGameManager : MonoBehaviour
 
     void Initialize()
     {
-        notificationManager = new ELVOVEXNotificationManager();
-        notificationManager.InitializeWithStrategy(new ELVOVEX3ConsecutiveDayStrategy());
+        notificationManager = new NotificationManager();
+        notificationManager.InitializeWithStrategy(new ConsecutiveDayStrategy());
     }
 
     void SetNotification()
