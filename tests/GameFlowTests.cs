@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// G3 lifelines, G4 leave game, G5 game over, G6 profile, G7 sound, and G1's rate dialog after games.
+// Lifelines, leave game, game over, profile, sound, and the rate dialog after games.
 public class GameFlowTests
 {
     [Fact]

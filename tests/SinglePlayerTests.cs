@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// G2: a single-player game, its prizes and its difficulty.
+// A single-player game, its prizes and its difficulty.
 public class SinglePlayerTests
 {
     [Fact]
