@@ -4,21 +4,16 @@ public static class GameObjectAnimation
 {
 	public static void BoundTop(this GameObject obj, Vector3 scale)
 	{
-		LTDescr scaleUp = LeanTween.scale(obj, scale, 0.8f);
-		LeanTweenType easeType = LeanTweenType.easeOutElastic;
-		scaleUp.setEase(easeType);
-		Vector3 scaleTo = new Vector3(0.7f, 0.7f, 1f);
-		LeanTween.scale(obj, scaleTo, 0.9f).setEase(LeanTweenType.easeOutElastic).setOnComplete(delegate
+		LeanTween.scale(obj, scale, 0.8f).setEase(LeanTweenType.easeOutElastic);
+		LeanTween.scale(obj, new Vector3(0.7f, 0.7f, 1f), 0.9f).setEase(LeanTweenType.easeOutElastic).setOnComplete(delegate
 		{
 		}).setDelay(0.12f);
 	}
 	public static void Bound(this GameObject obj)
 	{
-		Vector3 scaleTo = new Vector3(1.2f, 1.2f, 1f);
-		LeanTween.scale(obj, scaleTo, 1f).setEase(LeanTweenType.easeInSine).setOnComplete(delegate
+		LeanTween.scale(obj, new Vector3(1.2f, 1.2f, 1f), 1f).setEase(LeanTweenType.easeInSine).setOnComplete(delegate
 		{
-			Vector3 scaleTo2 = new Vector3(1f, 1f, 1f);
-			LeanTween.scale(obj, scaleTo2, 1f).setEase(LeanTweenType.easeOutElastic).setLoopPingPong();
+			LeanTween.scale(obj, new Vector3(1f, 1f, 1f), 1f).setEase(LeanTweenType.easeOutElastic).setLoopPingPong();
 		});
 	}
 	public static void AnimationBounce(this GameObject button, Action action)
@@ -31,11 +26,9 @@ public static class GameObjectAnimation
 			}
 			return;
 		}
-		Vector3 scaleTo = new Vector3(1.3f, 1.3f, 1.3f);
-		LeanTween.scale(button, scaleTo, 0.1f).setEase(LeanTweenType.easeOutQuad).setOnComplete(delegate
+		LeanTween.scale(button, new Vector3(1.3f, 1.3f, 1.3f), 0.1f).setEase(LeanTweenType.easeOutQuad).setOnComplete(delegate
 		{
-			Vector3 scaleTo2 = new Vector3(1f, 1f, 1f);
-			LeanTween.scale(button, scaleTo2, 0.6f).setEase(LeanTweenType.easeOutElastic).setOnComplete(delegate
+			LeanTween.scale(button, new Vector3(1f, 1f, 1f), 0.6f).setEase(LeanTweenType.easeOutElastic).setOnComplete(delegate
 			{
 				if (action != null)
 				{
@@ -46,11 +39,9 @@ public static class GameObjectAnimation
 	}
 	public static void BumBum(this GameObject obj)
 	{
-		Vector3 scaleTo = new Vector3(1.2f, 1.2f, 1f);
-		LeanTween.scale(obj, scaleTo, 1f).setEase(LeanTweenType.easeInSine).setOnComplete(delegate
+		LeanTween.scale(obj, new Vector3(1.2f, 1.2f, 1f), 1f).setEase(LeanTweenType.easeInSine).setOnComplete(delegate
 		{
-			Vector3 scaleTo2 = new Vector3(1f, 1f, 1f);
-			LeanTween.scale(obj, scaleTo2, 1f).setEase(LeanTweenType.easeOutElastic).setLoopPingPong();
+			LeanTween.scale(obj, new Vector3(1f, 1f, 1f), 1f).setEase(LeanTweenType.easeOutElastic).setLoopPingPong();
 		});
 	}
 	public static void MoveToPingPong(this GameObject gameObject_, Vector3 position_, float time = 1f, LeanTweenType easeType = LeanTweenType.linear, Action oncompleted = null)

@@ -67,8 +67,7 @@ namespace QuizMaker.InGame
             UserProfile profile = GameSystem.Instance().userProfile;
             if (profile != null)
             {
-                long totalMoney = profile.money;
-                long money2Update = totalMoney + moneyValue;
+                long money2Update = profile.money + moneyValue;
                 profile.money = money2Update;
 
                 FirebaseAPI.UpdateMoney(profile, money2Update);

@@ -22,8 +22,7 @@ namespace QuizMaker
 
         IEnumerator GotoMenu()
         {
-            AsyncOperation loading = SceneManager.LoadSceneAsync("ModeSelection");
-            yield return loading;
+            yield return SceneManager.LoadSceneAsync("ModeSelection");
         }
     }
 }

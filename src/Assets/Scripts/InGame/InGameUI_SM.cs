@@ -65,8 +65,7 @@ namespace QuizMaker.InGame
 
             if (singleton != null)
             {
-                IEnumerator changeState = singleton.changeStateRoutine(state);
-                singleton.StartCoroutine(changeState);
+                singleton.StartCoroutine(singleton.changeStateRoutine(state));
             }
         }
 

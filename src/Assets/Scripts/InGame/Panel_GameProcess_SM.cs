@@ -37,8 +37,7 @@ namespace QuizMaker.InGame
             {
                 for (int i = 0; i < questions.Count; i++)
                 {
-                    GeneralQuestionManager q = questions[i];
-                    Destroy(q.gameObject);
+                    Destroy(questions[i].gameObject);
                 }
 
                 questions.Clear();

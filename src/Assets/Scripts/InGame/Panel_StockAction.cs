@@ -156,13 +156,11 @@ namespace QuizMaker.InGame
                 }
                 //remove 1st item
                 int randomIndex = UnityEngine.Random.Range(0, answerList.Count);
-                AnswerManager item1 = answerList[randomIndex];
-                item1.gameObject.SetActive(false);
+                answerList[randomIndex].gameObject.SetActive(false);
                 answerList.RemoveAt(randomIndex);
                 //remove another item
                 randomIndex = UnityEngine.Random.Range(0, answerList.Count);
-                AnswerManager item2 = answerList[randomIndex];
-                item2.gameObject.SetActive(false);
+                answerList[randomIndex].gameObject.SetActive(false);
 
                 button.SetUnavailable();
                 SoundManager.FiftySound();

@@ -85,8 +85,7 @@ namespace QuizMaker.MenuScene
             if(userProfile!=null && winValue > 0)
             {
                 int totalEarn = winValue;
-                long currentMoney = userProfile.money;
-                long moneyAfterEarn = currentMoney + totalEarn;
+                long moneyAfterEarn = userProfile.money + totalEarn;
                 userProfile.money = moneyAfterEarn;
                 FirebaseAPI.UpdateMoney(userProfile, moneyAfterEarn);
 

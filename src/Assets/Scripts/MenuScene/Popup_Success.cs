@@ -42,8 +42,7 @@ namespace QuizMaker.MenuScene
             if (userProfile != null)
             {
                 int totalEarn = 1000000;
-                long currentMoney = userProfile.money;
-                long moneyAfterEarn = currentMoney + totalEarn;
+                long moneyAfterEarn = userProfile.money + totalEarn;
                 userProfile.money = moneyAfterEarn;
                 FirebaseAPI.UpdateMoney(userProfile, moneyAfterEarn);
 

@@ -118,13 +118,11 @@ namespace QuizMaker
 
         public static GeneralGameInfo GenerateGameByTopic(Topic t)
         {
-            var game = new GeneralGameInfo
+            return new GeneralGameInfo
             {
                 topic = t,
                 questions = questionsData.questions,
             };
-
-            return game;
         }
 
         public static void SaveGeneralData(GeneralData data)
