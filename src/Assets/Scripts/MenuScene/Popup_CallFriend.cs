@@ -85,44 +85,44 @@ namespace QuizMaker.MenuScene
                         switch (ans.answerTag)
                         {
                             case 1:
-                                int rand51 = UnityEngine.Random.Range(51, 60);
-                                int rand25 = UnityEngine.Random.Range(1, 100 - rand51);
-                                int rand34 = UnityEngine.Random.Range(1, 100 - rand51 - rand25);
-                                int rand44 = 100 - rand25 - rand34 - rand51;
-                                defaultMess += "1-" + rand51 + " %\n";
-                                defaultMess += "2-" + rand25 + " %\n";
-                                defaultMess += "3-" + rand34 + " %\n";
-                                defaultMess += "4-" + rand44 + " %";
+                                int percent1 = UnityEngine.Random.Range(51, 60);
+                                int percent2 = UnityEngine.Random.Range(1, 100 - percent1);
+                                int percent3 = UnityEngine.Random.Range(1, 100 - percent1 - percent2);
+                                int percent4 = 100 - percent2 - percent3 - percent1;
+                                defaultMess += "1-" + percent1 + " %\n";
+                                defaultMess += "2-" + percent2 + " %\n";
+                                defaultMess += "3-" + percent3 + " %\n";
+                                defaultMess += "4-" + percent4 + " %";
                                 break;
                             case 2:
-                                rand25 = UnityEngine.Random.Range(51, 60);
-                                rand51 = UnityEngine.Random.Range(1, 100 - rand25);
-                                rand34 = UnityEngine.Random.Range(1, 100 - rand51 - rand25);
-                                rand44 = 100 - rand25 - rand34 - rand51;
-                                defaultMess += "1-" + rand51 + " %\n";
-                                defaultMess += "2-" + rand25 + " %\n";
-                                defaultMess += "3-" + rand34 + " %\n";
-                                defaultMess += "4-" + rand44 + " %";
+                                percent2 = UnityEngine.Random.Range(51, 60);
+                                percent1 = UnityEngine.Random.Range(1, 100 - percent2);
+                                percent3 = UnityEngine.Random.Range(1, 100 - percent1 - percent2);
+                                percent4 = 100 - percent2 - percent3 - percent1;
+                                defaultMess += "1-" + percent1 + " %\n";
+                                defaultMess += "2-" + percent2 + " %\n";
+                                defaultMess += "3-" + percent3 + " %\n";
+                                defaultMess += "4-" + percent4 + " %";
                                 break;
                             case 3:
-                                rand34 = UnityEngine.Random.Range(51, 60);
-                                rand25 = UnityEngine.Random.Range(1, 100 - rand34);
-                                rand51 = UnityEngine.Random.Range(1, 100 - rand25 - rand34);
-                                rand44 = 100 - rand25 - rand34 - rand51;
-                                defaultMess += "1-" + rand51 + " %\n";
-                                defaultMess += "2-" + rand25 + " %\n";
-                                defaultMess += "3-" + rand34 + " %\n";
-                                defaultMess += "4-" + rand44 + " %";
+                                percent3 = UnityEngine.Random.Range(51, 60);
+                                percent2 = UnityEngine.Random.Range(1, 100 - percent3);
+                                percent1 = UnityEngine.Random.Range(1, 100 - percent2 - percent3);
+                                percent4 = 100 - percent2 - percent3 - percent1;
+                                defaultMess += "1-" + percent1 + " %\n";
+                                defaultMess += "2-" + percent2 + " %\n";
+                                defaultMess += "3-" + percent3 + " %\n";
+                                defaultMess += "4-" + percent4 + " %";
                                 break;
                             case 4:
-                                rand44 = UnityEngine.Random.Range(51, 60);
-                                rand34 = UnityEngine.Random.Range(1, 100 - rand44);
-                                rand25 = UnityEngine.Random.Range(1, 100 - rand34 - rand44);
-                                rand51 = 100 - rand25 - rand34 - rand44;
-                                defaultMess += "1-" + rand51 + " %\n";
-                                defaultMess += "2-" + rand25 + " %\n";
-                                defaultMess += "3-" + rand34 + " %\n";
-                                defaultMess += "4-" + rand44 + " %";
+                                percent4 = UnityEngine.Random.Range(51, 60);
+                                percent3 = UnityEngine.Random.Range(1, 100 - percent4);
+                                percent2 = UnityEngine.Random.Range(1, 100 - percent3 - percent4);
+                                percent1 = 100 - percent2 - percent3 - percent4;
+                                defaultMess += "1-" + percent1 + " %\n";
+                                defaultMess += "2-" + percent2 + " %\n";
+                                defaultMess += "3-" + percent3 + " %\n";
+                                defaultMess += "4-" + percent4 + " %";
                                 break;
                         }
                         answerTag = tag;

@@ -79,11 +79,11 @@ namespace QuizMaker.InGame
             AnswerManager wrong = null;
                 
             for (int i = 0; i < current.answers.Length; i++) {
-                AnswerManager _iter = current.answers[i];
-                if (correctAnswerID == _iter.answer.id) {
-                    correct = _iter;
-                } else if (_iter.answer.id == answer.id) {
-                    wrong = _iter;
+                AnswerManager answerManager = current.answers[i];
+                if (correctAnswerID == answerManager.answer.id) {
+                    correct = answerManager;
+                } else if (answerManager.answer.id == answer.id) {
+                    wrong = answerManager;
                 }
             }
             

@@ -160,16 +160,16 @@ namespace QuizMaker
 
         public static int GetNextQuestionId()
         {
-            int num = 1;
+            int nextId = 1;
             foreach (Question item in questionsData.questions)
             {
-                if (num <= item.id)
+                if (nextId <= item.id)
                 {
-                    num = item.id + 1;
+                    nextId = item.id + 1;
                 }
             }
 
-            return num;
+            return nextId;
         }
 
         public static QuestionsData GetQuestionsData()
@@ -215,16 +215,16 @@ namespace QuizMaker
 
         public static int GetNextTopicId()
         {
-            int num = 1;
+            int nextId = 1;
             foreach (Topic item in GeneralData.Topics)
             {
-                if (num <= item.id)
+                if (nextId <= item.id)
                 {
-                    num = item.id + 1;
+                    nextId = item.id + 1;
                 }
             }
 
-            return num;
+            return nextId;
         }
 
         public static void EditTopic(int topicId, string name, string imageUrl)
