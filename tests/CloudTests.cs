@@ -5,7 +5,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-// G8 Facebook sign-in and the cloud profile, G9 the ranking.
+// Facebook sign-in and the cloud profile, the ranking.
 public class CloudTests
 {
     static string Database => Path.Combine(Fresh.Persistent, "firebase-database.json");

@@ -5,7 +5,7 @@ using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
 
-// G10 videos and ads, G11 reminders, G12 more games, G13 feedback, G1's remote config.
+// Videos and ads, reminders, more games, feedback, the remote config.
 public class DeviceTests
 {
     static readonly string[] Lifelines = { "FiftyFifty", "AskAudience", "CallFriend", "AskExpert", "ChangeQuestion" };

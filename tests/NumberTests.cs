@@ -1,6 +1,6 @@
 using Xunit;
 
-// G14: the number helpers.
+// The number helpers.
 public class NumberTests
 {
     [Fact]

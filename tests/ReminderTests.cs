@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Xunit;
 
-// G11: the reminders' times and the Android strategy's ids kept in PlayerPrefs.
+// The reminders' times and the Android strategy's ids kept in PlayerPrefs.
 public class ReminderTests
 {
     static DateTime Today(int hour, int minute = 0, int days = 0)

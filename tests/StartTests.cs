@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// G1: the start, the quit dialog and the rate dialog.
+// The start, the quit dialog and the rate dialog.
 public class StartTests
 {
     [Fact]
