@@ -272,7 +272,7 @@ namespace QuizMaker.Auth
 					return;
 				}
 			}
-			Texture2D defaultTexture = Resources.Load<Texture2D>("Sprites/DefaultAvatar") as Texture2D;
+			Texture2D defaultTexture = Resources.Load<Texture2D>("Sprites/DefaultAvatar");
 			profile.avatar = Sprite.Create(defaultTexture, new Rect(0f, 0f, (float)defaultTexture.width, (float)defaultTexture.height), new Vector2(0.5f, 0.5f));
 		}
 	}

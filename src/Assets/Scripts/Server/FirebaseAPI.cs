@@ -92,7 +92,6 @@ namespace QuizMaker.Server
                 }
                 else if (task.IsCompleted)
                 {
-                    DataSnapshot snapshot = task.Result;
                     List<UserProfile> userTopList = new List<UserProfile>();
                     UserListResponse response = new UserListResponse();
                     foreach (DataSnapshot item in task.Result.Children)

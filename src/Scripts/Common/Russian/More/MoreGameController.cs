@@ -101,7 +101,7 @@ namespace QuizMaker
                 {
 
                     MoreGameItem item = list[i - 1];
-                    RectTransform itemGO = Instantiate(defaultItem) as RectTransform;
+                    RectTransform itemGO = Instantiate(defaultItem);
                     MoreGameItemUI game = itemGO.gameObject.GetComponent<MoreGameItemUI>();
                     game.name = "" + index;
                     game.isDefault = false;
