@@ -13,9 +13,9 @@ namespace QuizMaker.Auth
 		public static event Action<UserProfile> onAuthSuccessful;
 		public static event Action<UserProfile> onProfileUpdated;
 		public static event Action onFacebookInit;
-		private string avatarPath(string moreName)
+		private string avatarPath(string fbID)
 		{
-			return Path.Combine(Application.persistentDataPath, "Avatar_" + moreName + ".png");
+			return Path.Combine(Application.persistentDataPath, "Avatar_" + fbID + ".png");
 		}
 		public string Token
 		{

@@ -12,9 +12,9 @@ public class RemindAfter24hourReminderStrategy : SMPISchedulingStrategy
 
     public void StartOrResume()
     {
-        DateTime current_date_time = DateTime.Now.AddHours(24);
+        DateTime remind_date_time = DateTime.Now.AddHours(24);
         NotificationUtils scheduler = new NotificationUtils();
-        scheduler.getAwareStrategy.ScheduleNotificationAtTime(current_date_time,"ជំរាបសួរ" ,"Test fenvivan notification");
+        scheduler.getAwareStrategy.ScheduleNotificationAtTime(remind_date_time,"ជំរាបសួរ" ,"Test fenvivan notification");
     }
 
     public void Pause()
