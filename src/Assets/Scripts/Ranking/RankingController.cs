@@ -68,7 +68,7 @@ namespace QuizMaker.InGame
                 // Select default first button
                 buttonRankTypeList[0].SetSelected(true);
                 buttonRankTypeList[0].GetComponent<Button>().Select();
-                FirebaseAPI.getUsersTopMoney(50, (success, res) =>
+                FirebaseAPI.getTopUsers(50, (success, res) =>
                 {
                     UnityMainThreadDispatcher.Instance().Enqueue(() =>
                     {
@@ -78,7 +78,7 @@ namespace QuizMaker.InGame
                     });
 
                 });
-                FirebaseAPI.getUsersTopMoney(50, (success, res) =>
+                FirebaseAPI.getTopUsers(50, (success, res) =>
                 {
                     UnityMainThreadDispatcher.Instance().Enqueue(() =>
                     {
@@ -88,7 +88,7 @@ namespace QuizMaker.InGame
                     });
 
                 }, "level");
-                FirebaseAPI.getUsersTopMoney(50, (success, res) =>
+                FirebaseAPI.getTopUsers(50, (success, res) =>
                 {
                     UnityMainThreadDispatcher.Instance().Enqueue(() =>
                     {

@@ -73,15 +73,15 @@ namespace QuizMaker.Server
         }
 
         #region User List by Mony
-        public static void getUsersTopMoney(int limit, Callback<UserListResponse> callback, string orderBy = "money")
+        public static void getTopUsers(int limit, Callback<UserListResponse> callback, string orderBy = "money")
         {
             if (singleton != null)
             {
-                singleton._getUsersTopMoney(limit, callback, orderBy);
+                singleton._getTopUsers(limit, callback, orderBy);
             }
         }
 
-        public void _getUsersTopMoney(int limit, Callback<UserListResponse> callback, string orderBy)
+        public void _getTopUsers(int limit, Callback<UserListResponse> callback, string orderBy)
         {
             FirebaseDatabase.DefaultInstance.GetReference("Users").OrderByChild(orderBy).LimitToLast(limit).GetValueAsync().ContinueWith(task =>
             {
