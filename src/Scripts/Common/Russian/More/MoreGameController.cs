@@ -123,9 +123,9 @@ namespace QuizMaker
             }
         }
 
-        void SaveAvatarToLocal(Sprite avatar, string path)
+        void SaveBannerToLocal(Sprite banner, string path)
         {
-            byte[] bytes = avatar.texture.EncodeToPNG();
+            byte[] bytes = banner.texture.EncodeToPNG();
             File.WriteAllBytes(Path.Combine(Application.persistentDataPath, path.Replace("/", "_")), bytes);
         }
 
@@ -162,21 +162,21 @@ namespace QuizMaker
                     yield return www;
                     if (string.IsNullOrEmpty(www.error) && null != www.texture)
                     {
-                        Sprite avatar = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
-                        image.sprite = avatar;
-                        SaveAvatarToLocal(avatar, url);
+                        Sprite banner = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+                        image.sprite = banner;
+                        SaveBannerToLocal(banner, url);
                         yield break;
                     }
                 }
             }
             else
             {
-                LoadAvatarFromLocal(image, url);
+                LoadBannerFromLocal(image, url);
             }
 
         }
 
-        void LoadAvatarFromLocal(Image image, string path)
+        void LoadBannerFromLocal(Image image, string path)
         {
             if (File.Exists(Path.Combine(Application.persistentDataPath, path.Replace("/", "_"))))
             {
