@@ -96,7 +96,6 @@ namespace QuizMaker
                 int spaceBotom = 10 * itemIsCount;
                 int index = 1;
 
-                var user = FirebaseAuth.DefaultInstance.CurrentUser;
                 for (int i = 1; i <= list.Count; i++)
                 {
 
