@@ -48,7 +48,7 @@ public static partial class Scenes
             Ui.Set(process, "player" + i + "Name", player.transform.Find("Name").GetComponent<Text>());
             Ui.Set(process, "player" + i + "Score", scores[i - 1] = Ui.Text(pt, "Score" + i));
         }
-        var lost = Ui.Add<VELVORIO_ConnectionController>(pt, "LostConnection", false);
+        var lost = Ui.Add<ConnectionController>(pt, "LostConnection", false);
         Ui.Text(lost.transform, "Message", "Your opponent has lost the connection");
         Ui.Button(lost.transform, "BackToMenu", lost.CloseBattle);
 
@@ -88,8 +88,8 @@ public static partial class Scenes
         Ui.Set(result, "coinFlyLeft", Ui.Node(rt, "CoinLeft", false));
         Ui.Set(result, "coinFlyRight", Ui.Node(rt, "CoinRight", false));
         Ui.Set(result, "headLineBow", Ui.Image(rt, "HeadLineBow").gameObject);
-        var chat = Ui.Add<VELVORIO_ChatController>(rt, "Chat");
-        var speech = Ui.Add<VELVORIO_SpeedFlyUI>(chat.transform, "MySpeech");
+        var chat = Ui.Add<ChatController>(rt, "Chat");
+        var speech = Ui.Add<SpeedFlyUI>(chat.transform, "MySpeech");
         Clips(speech.gameObject, ("SpeechFly", 0.5f), ("SpeechFlyScaleDown", 0.5f));
         speech.textSpeech = Ui.Text(speech.transform, "Speech");
         Ui.Set(speech, "emotionIcon", Ui.Image(speech.transform, "Emotion"));
@@ -97,7 +97,7 @@ public static partial class Scenes
         Ui.Set(result, "chatController", chat);
         Button ok = Ui.Button(rt, "OK", result.OnClickContinue);
         Clips(ok.gameObject, ("ButtonOkIn", 0.5f));
-        Ui.Set(result, "buttonOk", ok.gameObject.AddComponent<VELVORIO_ButtonOkController>());
+        Ui.Set(result, "buttonOk", ok.gameObject.AddComponent<ButtonOkController>());
 
         Ui.Set(ui, "introPanel", intro);
         Ui.Set(ui, "gameProcessPanel", process);
@@ -105,9 +105,9 @@ public static partial class Scenes
     }
 
     /// <summary>The opponent's right / wrong mark: its clips slide it in and out.</summary>
-    static VELVORIO_OpponentAnswerAlert OpponentAlert(Transform parent, string name)
+    static OpponentAnswerAlert OpponentAlert(Transform parent, string name)
     {
-        var alert = Ui.Add<VELVORIO_OpponentAnswerAlert>(parent, name);
+        var alert = Ui.Add<OpponentAnswerAlert>(parent, name);
         Ui.Image(alert.transform, "Mark");
         Clips(alert.gameObject, ("AnswerAlert", 0.5f), ("AnswerAlertLeave", 0.5f));
         return alert;

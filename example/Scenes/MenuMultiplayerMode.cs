@@ -69,7 +69,7 @@ public static partial class Scenes
         Ui.Button(settings.transform, "ModeSelection", settings.SwitchToSelectionModeMenu);
         Ui.Button(settings.transform, "CloseSettings", settings.HidePopup);
 
-        var histories = PopupOf<VELVORIO_BattleHistoriesController>(popups, "HistoriesPopup", null);
+        var histories = PopupOf<BattleHistoriesController>(popups, "HistoriesPopup", null);
         var content = Ui.Add<GridLayoutGroup>(histories.transform, "Histories");
         Ui.Set(histories, "content", (RectTransform)content.transform);
         Ui.Set(histories, "defaultItem", (RectTransform)HistoryItem(content.transform, topic).transform);
@@ -83,7 +83,7 @@ public static partial class Scenes
         all.scroll.Prefab = HistoryItem(all.scroll.transform, topic).gameObject;
         Ui.Button(all.transform, "CloseAllHistories", all.HidePopup);
 
-        var battles = PopupOf<VELVORIO_BattleListController>(popups, "BattleListPopup", null);
+        var battles = PopupOf<BattleListController>(popups, "BattleListPopup", null);
         var requests = (RectTransform)Ui.Node(battles.transform, "Requests").transform;
         Ui.Set(battles, "content", requests);
         GameObject request = Ui.Node(requests, "Request", false);
@@ -94,7 +94,7 @@ public static partial class Scenes
         battles.trobber = Trobber(battles.transform, "Loading...");
         Ui.Button(battles.transform, "CloseBattles", view.HideBattleList);
 
-        var video = PopupOf<VELVORIO_VideoConfirmPopup>(popups, "VideoConfirmPopup", null);
+        var video = PopupOf<VideoConfirmPopup>(popups, "VideoConfirmPopup", null);
         Ui.Text(video.transform, "Message", "Watch a video to get free coins?");
         Ui.Button(video.transform, "WatchVideo", video.PlayVideo);
         Ui.Button(video.transform, "CloseVideo", video.HidePopup);
@@ -109,9 +109,9 @@ public static partial class Scenes
     }
 
     /// <summary>An inactive history row: both players, the topic (twice, as the row's two sides), result and score.</summary>
-    static VELVORIO_GameHistoryItem HistoryItem(Transform parent, TopicPopup topic)
+    static GameHistoryItem HistoryItem(Transform parent, TopicPopup topic)
     {
-        var item = Ui.Add<VELVORIO_GameHistoryItem>(parent, "History", false);
+        var item = Ui.Add<GameHistoryItem>(parent, "History", false);
         Transform t = item.transform;
         item.player1 = UserPanel(t, "Me", false, true);
         item.player2 = UserPanel(t, "Opponent", false, true);

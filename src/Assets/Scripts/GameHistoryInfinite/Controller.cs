@@ -12,7 +12,7 @@ public class Controller : Popup
 {
     public InfiniteScroll scroll;
     List<GameHistory> historyList;
-    Dictionary<VELVORIO_GameHistoryItem, GameHistory> rowHistories = new Dictionary<VELVORIO_GameHistoryItem, GameHistory>();
+    Dictionary<GameHistoryItem, GameHistory> rowHistories = new Dictionary<GameHistoryItem, GameHistory>();
 
     void Start()
     {
@@ -20,7 +20,7 @@ public class Controller : Popup
         scroll.FillItem += (int index, GameObject item) =>
         {
             Debug.Log("Fill new item....." + "index : " + index);
-            VELVORIO_GameHistoryItem historyUI = item.GetComponent<VELVORIO_GameHistoryItem>();
+            GameHistoryItem historyUI = item.GetComponent<GameHistoryItem>();
             if (index < historyList.Count)
             {
                 GameHistory historyServer = historyList[index];
@@ -68,11 +68,11 @@ public class Controller : Popup
         MNP.HidePreloader();
     }
     
-    private void InitViewWithItem(VELVORIO_GameHistoryItem historyUI, GameHistory history)
+    private void InitViewWithItem(GameHistoryItem historyUI, GameHistory history)
     {
         Topic topic = DataManager.Data.topics.Where(t => t.id == history.topic.id).First();
         
-        VELVORIO_GameHistoryItem historyItem = historyUI;
+        GameHistoryItem historyItem = historyUI;
         rowHistories[historyItem] = history;
         historyItem.textMatchResultCounter.text = history.player1.score + ":" + history.player2.score;
         historyItem.player1.initializeWithCustom(ProfileManager.Profile);

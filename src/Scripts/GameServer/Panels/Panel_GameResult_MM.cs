@@ -30,8 +30,8 @@ namespace QuizMaker.InGame {
         [SerializeField] private Image opponentCrown;
         [SerializeField] private Transform myStartShine;
         [SerializeField] private Transform opponentStartShine;
-        [SerializeField] private VELVORIO_ButtonOkController buttonOk;
-        [SerializeField] private VELVORIO_ChatController chatController;
+        [SerializeField] private ButtonOkController buttonOk;
+        [SerializeField] private ChatController chatController;
 
         [SerializeField] private Text textMyCoins;
         [SerializeField] private Text textOpponentCoins;

@@ -20,8 +20,8 @@ namespace QuizMaker.InGame {
         private Animator animator;
         private bool isAnswered;
         private bool isOpponentAnswered;
-        [SerializeField] private VELVORIO_OpponentAnswerAlert opponentAlertCheckMark;
-        [SerializeField] private VELVORIO_OpponentAnswerAlert opponentAlertCrossMark;
+        [SerializeField] private OpponentAnswerAlert opponentAlertCheckMark;
+        [SerializeField] private OpponentAnswerAlert opponentAlertCrossMark;
         private Answer lastAnswer;
 
         void Awake(){

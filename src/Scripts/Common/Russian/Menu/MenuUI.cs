@@ -7,8 +7,8 @@ namespace QuizMaker.MenuScene {
         [SerializeField] private CanvasGroup mainGroup;
         [SerializeField] private UserPanelController userPanel;
         [SerializeField] private Sprite localAvatar;
-        [SerializeField] private VELVORIO_BattleListController battleList;
-        [SerializeField] private VELVORIO_BattleHistoriesController gameHistoriesController;
+        [SerializeField] private BattleListController battleList;
+        [SerializeField] private BattleHistoriesController gameHistoriesController;
         private void Awake() {
             mainGroup.alpha = 0;
         }

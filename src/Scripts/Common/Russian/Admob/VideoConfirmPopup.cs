@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 namespace QuizMaker.MenuScene
 {
-    public class VELVORIO_VideoConfirmPopup : Popup
+    public class VideoConfirmPopup : Popup
     {
         private RewardBasedVideoAd rewardBasedVideo;
         

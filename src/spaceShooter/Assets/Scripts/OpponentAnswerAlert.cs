@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class VELVORIO_OpponentAnswerAlert : MonoBehaviour {
+public class OpponentAnswerAlert : MonoBehaviour {
     
     private Animation myAnimation;
 

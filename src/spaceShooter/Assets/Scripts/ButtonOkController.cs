@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class VELVORIO_ButtonOkController : MonoBehaviour {
+public class ButtonOkController : MonoBehaviour {
     private Animation myAnimation;
     
 	// Use this for initialization

@@ -11,7 +11,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 
-public class VELVORIO_BattleHistoriesController : Popup
+public class BattleHistoriesController : Popup
 {
     [SerializeField] private RectTransform content;
     [SerializeField] private RectTransform defaultItem;
@@ -132,7 +132,7 @@ public class VELVORIO_BattleHistoriesController : Popup
                     }
                     instance.gameObject.SetActive(true);
                     GameHistory historyServer = res.games[i];
-                    VELVORIO_GameHistoryItem historyUI = instance.GetComponent<VELVORIO_GameHistoryItem>();
+                    GameHistoryItem historyUI = instance.GetComponent<GameHistoryItem>();
                     InitViewWithItem(historyUI, historyServer);
                     instance.transform.SetParent(content);
                     instance.localScale = new Vector3(1, 1, 1);
@@ -155,11 +155,11 @@ public class VELVORIO_BattleHistoriesController : Popup
         }
     }
 
-    private void InitViewWithItem(VELVORIO_GameHistoryItem historyUI, GameHistory history)
+    private void InitViewWithItem(GameHistoryItem historyUI, GameHistory history)
     {
         Topic topic = DataManager.Data.topics.Where(t => t.id == history.topic.id).First();
         
-        VELVORIO_GameHistoryItem historyItem = historyUI;
+        GameHistoryItem historyItem = historyUI;
         historyItem.player1.initializeWithCustom(ProfileManager.Profile);
         if (ProfileManager.Profile.id == history.player1.id)
         {

@@ -8,7 +8,7 @@ namespace QuizMaker.MenuScene
     /// The battle list: the game requests of the server (players waiting for an opponent on a topic),
     /// each shown with its player and its topic; the topic opens its popup, where it can be played.
     /// </summary>
-    public class VELVORIO_BattleListController : Popup
+    public class BattleListController : Popup
     {
         [SerializeField] private RectTransform content;
         [SerializeField] private RectTransform defaultItem;

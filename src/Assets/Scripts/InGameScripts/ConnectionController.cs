@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class VELVORIO_ConnectionController : MonoBehaviour
+public class ConnectionController : MonoBehaviour
 {
     public void CloseBattle()
     {   

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 using QuizMaker.Sound;
 
-public class VELVORIO_SpeedFlyUI : MonoBehaviour {
+public class SpeedFlyUI : MonoBehaviour {
     public Text textSpeech;
     
     private Animation myAnimation;

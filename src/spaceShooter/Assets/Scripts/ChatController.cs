@@ -3,10 +3,10 @@ using UnityEngine;
 /// <summary>
 /// The player's chat in a battle: what they say shows in their speech bubble.
 /// </summary>
-public class VELVORIO_ChatController : MonoBehaviour
+public class ChatController : MonoBehaviour
 {
     [SerializeField]
-    private VELVORIO_SpeedFlyUI mySpeech;
+    private SpeedFlyUI mySpeech;
 
     private const string GoodByeText = "Good bye!";
 

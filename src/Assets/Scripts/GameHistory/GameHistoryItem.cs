@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 namespace QuizMaker
 {
-    public class VELVORIO_GameHistoryItem : MonoBehaviour
+    public class GameHistoryItem : MonoBehaviour
     {
         public UserPanelController player1;
         public UserPanelController player2;
