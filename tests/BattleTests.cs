@@ -5,7 +5,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-// B1–B7: battle mode against the quiz server stand-in, the opponent played over HTTP.
+// Battle mode against the quiz server stand-in, the opponent played over HTTP.
 public class BattleTests
 {
     // Battle from mode selection, sign up as ann: the topics to follow.
