@@ -83,15 +83,15 @@ namespace QuizMaker.InGame
         {
             foreach (Question q in game.questions)
             {
-                GeneralQuestionManager aq = Instantiate(questionTemplate, questionTemplate.transform.parent);
-                aq.Initialize(q);
+                GeneralQuestionManager questionManager = Instantiate(questionTemplate, questionTemplate.transform.parent);
+                questionManager.Initialize(q);
 
                 if (questions == null)
                 {
                     questions = new List<GeneralQuestionManager>();
                 }
 
-                questions.Add(aq);
+                questions.Add(questionManager);
             }
         }
 

@@ -263,24 +263,24 @@ public class BattleHistoriesController : Popup
         {
             string url = string.Format("https://graph.facebook.com/{0}/picture?width=150&height=150", profile.fbID);
             string pathProfile = "profile"+profile.fbID;
-            Texture2D textFb2 = LoadImage(pathProfile);
-            if (textFb2 == null)
+            Texture2D cachedTexture = LoadImage(pathProfile);
+            if (cachedTexture == null)
             {
                 using WWW www = new WWW(url);
                 yield return www;
                 if (string.IsNullOrEmpty(www.error) && www.texture != null)
                 {
                     profile.avatar = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f,0.5f));
-                    textFb2 = new Texture2D(2, 2, TextureFormat.ETC2_RGBA8, false);
-                    www.LoadImageIntoTexture(textFb2);
-                    SaveImage(textFb2, pathProfile);
+                    cachedTexture = new Texture2D(2, 2, TextureFormat.ETC2_RGBA8, false);
+                    www.LoadImageIntoTexture(cachedTexture);
+                    SaveImage(cachedTexture, pathProfile);
                     callback(profile);
                     yield break;
                 }
             }
             else
             {
-                profile.avatar = Sprite.Create(textFb2, new Rect(0, 0, textFb2.width, textFb2.height), new Vector2(0.5f,0.5f));
+                profile.avatar = Sprite.Create(cachedTexture, new Rect(0, 0, cachedTexture.width, cachedTexture.height), new Vector2(0.5f,0.5f));
                 callback(profile);
                 yield break;
             }

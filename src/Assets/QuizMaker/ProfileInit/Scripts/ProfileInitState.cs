@@ -32,19 +32,19 @@ namespace QuizMaker.ProfileInit
             yield return view.fadeOut();
         }
 
-        static public void AddTopic(Topic c)
+        static public void AddTopic(Topic topic)
         {
-            if(singleton.chosenTopics.Find(a => a.id == c.id) == null) {
-                singleton.chosenTopics.Add (c);
+            if(singleton.chosenTopics.Find(a => a.id == topic.id) == null) {
+                singleton.chosenTopics.Add (topic);
                 if(singleton != null) {
                     singleton.updateInteractable();
                 }
             }
         }
 
-        static public void RemoveTopic(Topic c)
+        static public void RemoveTopic(Topic topic)
         {
-            singleton.chosenTopics.Remove(c);
+            singleton.chosenTopics.Remove(topic);
             if(singleton != null) {
                 singleton.updateInteractable();
             }

@@ -46,9 +46,9 @@ namespace QuizMaker.MenuScene {
                 string url = string.Format("https://graph.facebook.com/{0}/picture?width=150&height=150", profile.fbID);
 
                 string pathProfile = "profile" + profile.fbID;
-                Texture2D textFb2 = LoadImage(pathProfile);
+                Texture2D cachedTexture = LoadImage(pathProfile);
 
-                if (textFb2 == null)
+                if (cachedTexture == null)
                 {
                     WWW www = new WWW(url);
                     yield return www;
@@ -67,7 +67,7 @@ namespace QuizMaker.MenuScene {
                 }
                 else
                 {
-                    profile.avatar = Sprite.Create(textFb2, new Rect(0, 0, textFb2.width, textFb2.height), new Vector2(0.5f, 0.5f));
+                    profile.avatar = Sprite.Create(cachedTexture, new Rect(0, 0, cachedTexture.width, cachedTexture.height), new Vector2(0.5f, 0.5f));
                     callback(profile);
                     yield break;
                 }
