@@ -8,11 +8,11 @@ namespace QuizMaker.Auth
 	{
 		private void Start()
 		{
-			AuthManager.onAuthSuccessful += new Action<UserProfile>(this.onAuthSuccessful);
+			AuthManager.onAuthSuccessful += this.onAuthSuccessful;
 		}
 		private void OnDestroy()
 		{
-			AuthManager.onAuthSuccessful -= new Action<UserProfile>(this.onAuthSuccessful);
+			AuthManager.onAuthSuccessful -= this.onAuthSuccessful;
 		}
 		private void onAuthSuccessful(UserProfile profile)
 		{
@@ -28,7 +28,6 @@ namespace QuizMaker.Auth
 		public override IEnumerator onStateUnloading()
 		{
 			yield return new WaitForSeconds(0.75f);
-			yield break;
 		}
 	}
 }

@@ -34,8 +34,7 @@ namespace QuizMaker.InGame
         {
             if (singleton != null)
             {
-                IEnumerator aRoutine = singleton.changeStateRoutine(state);
-                singleton.StartCoroutine(aRoutine);
+                singleton.StartCoroutine(singleton.changeStateRoutine(state));
             }
         }
 

@@ -129,7 +129,7 @@ public class ServerAPI : MonoBehaviour, IServerAPI {
 		StartCoroutine (api_call ("update-coins", new string[] {"player_id", ProfileManager.Profile.id}, callback));
 	}
 	public void _getGameHistoriesData(int limit, int skip, Callback<GameHistoriesResponse> callback) {
-		StartCoroutine (api_call ("get-game-histories", new string[] {"player_id", ProfileManager.Profile.id, "limit", (limit).ToString(), "skip", (skip).ToString()}, callback));
+		StartCoroutine (api_call ("get-game-histories", new string[] {"player_id", ProfileManager.Profile.id, "limit", limit.ToString(), "skip", skip.ToString()}, callback));
 	}
 	public void _getGameRequestData(Callback<GameRequestResponse> callback) {
 		StartCoroutine (api_call ("get-game-request", new string[] {"player_id", ProfileManager.Profile.id}, callback));
@@ -177,7 +177,7 @@ public class ServerAPI : MonoBehaviour, IServerAPI {
 		}
 	}
 	public void _waitForAnotherPlayer(string token, string gameID, Callback<WaitForAnotherPlayerResponse> callback) {
-		StartCoroutine (api_call ("wait-for-another-player", new string[] {"token", token, "game_id", gameID.ToString()}, callback));
+		StartCoroutine (api_call ("wait-for-another-player", new string[] {"token", token, "game_id", gameID}, callback));
 	}
 	
 	public static void answer(string token, int answerID, string gameID, int questionID, Callback<AnswerResponse> callback) {

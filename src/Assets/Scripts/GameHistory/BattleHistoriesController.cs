@@ -155,11 +155,10 @@ public class BattleHistoriesController : Popup
         }
     }
 
-    private void InitViewWithItem(GameHistoryItem historyUI, GameHistory history)
+    private void InitViewWithItem(GameHistoryItem historyItem, GameHistory history)
     {
         Topic topic = DataManager.Data.topics.Where(t => t.id == history.topic.id).First();
         
-        GameHistoryItem historyItem = historyUI;
         historyItem.player1.initializeWithCustom(ProfileManager.Profile);
         if (ProfileManager.Profile.id == history.player1.id)
         {

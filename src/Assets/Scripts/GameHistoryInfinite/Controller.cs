@@ -68,11 +68,10 @@ public class Controller : Popup
         MNP.HidePreloader();
     }
     
-    private void InitViewWithItem(GameHistoryItem historyUI, GameHistory history)
+    private void InitViewWithItem(GameHistoryItem historyItem, GameHistory history)
     {
         Topic topic = DataManager.Data.topics.Where(t => t.id == history.topic.id).First();
         
-        GameHistoryItem historyItem = historyUI;
         rowHistories[historyItem] = history;
         historyItem.textMatchResultCounter.text = history.player1.score + ":" + history.player2.score;
         historyItem.player1.initializeWithCustom(ProfileManager.Profile);

@@ -39,8 +39,7 @@ namespace QuizMaker {
 		}
 
 		public string ToJson() {
-			string result = JsonUtility.ToJson((object)this);
-			return result;
+			return JsonUtility.ToJson(this);
 		}
 
 		public JSONNode ExportAsJSON() {
