@@ -3,7 +3,7 @@ using System.Linq;
 using QuizMaker;
 using Xunit;
 
-// A1, A2: the admin tool on the quiz server and on the local files.
+// The admin tool on the quiz server and on the local files.
 public class AdminTests
 {
     static string Local(string file) => File.ReadAllText(Path.Combine(Fresh.Assets, "StreamingAssets", "localData", file));
