@@ -102,8 +102,7 @@ namespace QuizMaker.Administrator
             if (gameObject.activeInHierarchy && t != null)
             {
                 target.transform.parent.gameObject.SetActive(true);
-                Sprite s = Sprite.Create(t, new Rect(0, 0, t.width, t.height), new Vector2(.5f, .5f));
-                target.sprite = s;
+                target.sprite = Sprite.Create(t, new Rect(0, 0, t.width, t.height), new Vector2(.5f, .5f));
             }
            
         }
